@@ -1,0 +1,55 @@
+using System;
+
+namespace SysaVia.Droid.ConvertionHelper
+{
+    public static class ConvertionHelper
+    {
+        /// <summary>
+        /// Returns -1 only for text that cannot be parsed; parsed values are clamped to the range
+        /// 0.5 through 24.
+        /// </summary>
+        public static double TryGetValidHourValue(string s)
+        {
+            double val = -1;
+            try
+            {
+                val = Convert.ToDouble(s);
+            }
+            catch (Exception)
+            {
+                try
+                {
+                    // The swaps try both decimal separators regardless of the current culture,
+                    // e.g. "7.5" becomes "7,5".
+                    s = s.Replace('.', ',');
+                    val = Convert.ToDouble(s);
+                }
+                catch (Exception)
+                {
+                    try
+                    {
+                        s = s.Replace(',', '.');
+                        val = Convert.ToDouble(s);
+                    }
+                    catch (Exception)
+                    {
+                        return -1;
+                    }
+                }
+            }
+
+            if(val > 24)
+            {
+                val = 24;
+            }
+            else if(val <= 0)
+            {
+                // Zero or negative input becomes half an hour, not zero.
+                val = 0.5;
+            }
+
+            // Rounded to two decimals, e.g. 7.456 becomes 7.46.
+            return Math.Round(val, 2);
+        }
+    }
+}
