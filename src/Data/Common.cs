@@ -15,7 +15,7 @@ namespace SysaVia.Data
         /// </summary>
         public int CreateTable<T>() where T : new()
         {
-            return DbContext.connection.CreateTable<T>(CreateFlags.None);
+            return (int)DbContext.connection.CreateTable<T>(CreateFlags.None);
         }
 
         public static int Insert<T>(T item)

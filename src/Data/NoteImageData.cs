@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SysaVia.Model;
 using SQLite;
-using static SysaVia.DbContext;
+using static SysaVia.Data.DbContext;
 
 namespace SysaVia.Data
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using SysaVia.Model;
-using static SysaVia.DbContext;
+using static SysaVia.Data.DbContext;
 
 namespace SysaVia.Data
 {

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SysaVia.Helpers;
 using SysaVia.Model;
-using static SysaVia.DbContext;
+using static SysaVia.Data.DbContext;
 
 namespace SysaVia.Data
 {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using SysaVia.Model;
 using SQLite;
-using static SysaVia.DbContext;
+using static SysaVia.Data.DbContext;
 
 namespace SysaVia.Data
 {

@@ -1,6 +1,6 @@
 using SysaVia.Model;
 using System.Linq;
-using static SysaVia.DbContext;
+using static SysaVia.Data.DbContext;
 
 namespace SysaVia.Data
 {

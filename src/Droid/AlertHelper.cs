@@ -36,7 +36,7 @@ namespace SysaVia.Droid
         /// This overload takes resource ids for title and message. The overload below takes plain
         /// strings.
         /// </summary>
-        public static void OkCancelDialog(Context owner, int title, int message, System.EventHandler<DialogClickEventArgs> OkClick, System.EventHandler<DialogClickEventArgs> CancelClick)
+        public static void OkCancelDialog(Context owner, int title, int message, System.EventHandler<DialogClickEventArgs> OkClick, System.EventHandler<DialogClickEventArgs> CancelClick = null)
         {
             AlertDialog.Builder builder = new AlertDialog.Builder(owner, Resource.Style.CancelOkDialogTheme);
     
@@ -82,7 +82,7 @@ namespace SysaVia.Droid
             builder.Show();
         }
 
-        public static void OkCancelDialog(Context owner, string title, string message, System.EventHandler<DialogClickEventArgs> OkClick, System.EventHandler<DialogClickEventArgs> CancelClick)
+        public static void OkCancelDialog(Context owner, string title, string message, System.EventHandler<DialogClickEventArgs> OkClick, System.EventHandler<DialogClickEventArgs> CancelClick = null)
         {
             AlertDialog.Builder builder = new AlertDialog.Builder(owner, Resource.Style.CancelOkDialogTheme);
 

@@ -16,7 +16,6 @@ using SysaVia.Droid.Helpers;
 using SysaVia.Droid.Services;
 using Android.Support.V4.App;
 using SysaVia.Droid.Activities.Avvik;
-using SysaVia.Droid.Activities.Notat;
 using SysaVia.Droid.Activities.Vernerunde.List;
 using SysaVia.Droid.Activities.Vernerunde;
 

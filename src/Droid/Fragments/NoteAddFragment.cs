@@ -19,7 +19,6 @@ using SysaVia.Droid.Fragments.RecyclerViews;
 using SysaVia.Droid.Helpers;
 using SysaVia.Model;
 using Java.IO;
-using Microsoft.AppCenter.Analytics;
 using System;
 using System.Collections.Generic;
 using System.Linq;

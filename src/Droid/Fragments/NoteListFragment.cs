@@ -8,13 +8,11 @@ using Android.Support.V7.Widget.Helper;
 using Android.Views;
 using Android.Widget;
 using SysaVia.Data;
-using SysaVia.Droid.Activities.AcceptPrivacyPolicy;
 using SysaVia.Droid.Activities.MainMenu;
 using SysaVia.Droid.Activities.Note;
 using SysaVia.Droid.Fragments.RecyclerViews;
 using SysaVia.Droid.Helpers;
 using SysaVia.Droid.Services;
-using SysaVia.Helpers;
 using SysaVia.Model;
 using Environment = Android.OS.Environment;
 using System;
@@ -239,8 +237,8 @@ namespace SysaVia.Droid.Fragments
             {
                 // Projects are synced before notes, presumably so that notes can find their
                 // projects.
-                await Helpers.SyncHelper.SyncProjects(false);
-                await Helpers.SyncHelper.SyncNotes(false);
+                await SyncHelper.SyncProjects(false);
+                await SyncHelper.SyncNotes(false);
 
                 PopulateNotes();
             }

@@ -57,7 +57,7 @@ namespace SysaVia.Droid.Helpers
         void CreateInitialTables()
         {
             Common common = new Common();
-            common.CreateTable<Activities>();
+            common.CreateTable<Model.Activities>();
             common.CreateTable<HoursNotSynced>();
             common.CreateTable<HoursSynced>();
             common.CreateTable<Projects>();

@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;
 using SysaVia.Droid.Activities.Avvik;
-using SysaVia.Droid.Activities.Notes;
 using SysaVia.Data;
 using SysaVia.Model;
 

@@ -24,15 +24,12 @@ using RestSharp;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 using File = Java.IO.File;
 
-using SysaVia.Df.Models;
 using SysaVia.Model;
 using SysaVia.Data;
 using SysaVia.Droid.Helpers;
 using SysaVia.Droid.Fragments;
-using SysaVia.Droid.Sync;
 using static SysaVia.Droid.Fragments.NoteAddFragment;
 
-using Microsoft.AppCenter.Analytics;
 
 namespace SysaVia.Droid.Activities.Note
 {
@@ -293,7 +290,7 @@ namespace SysaVia.Droid.Activities.Note
             Finish();
 
             // Must follow Finish to replace the default exit transition.
-            OverridePendingTransition(Resource.Anim.enter, Resource.Anim.lefttoright);
+            OverridePendingTransition(Resource.Animation.enter, Resource.Animation.lefttoright);
         }
 
         protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)

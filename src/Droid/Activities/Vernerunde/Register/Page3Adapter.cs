@@ -5,7 +5,6 @@ using Android.Widget;
 using Android.Text;
 using Java.Util;
 using static Android.Support.V7.Widget.RecyclerView;
-using Android.Support.V7.View;
 using System.Linq;
 using SysaVia.Droid.Activities.Vernerunde.Register.Model;
 

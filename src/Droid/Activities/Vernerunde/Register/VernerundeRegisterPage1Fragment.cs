@@ -84,7 +84,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
             // empty.
             if (VernerundeRegisterActivity.EditVernerunde == true)
             {
-                Model.Vernerunde temp = VernerundeData.GetVernerunde(VernerundeRegisterActivity.malId);
+                SysaVia.Model.Vernerunde temp = VernerundeData.GetVernerunde(VernerundeRegisterActivity.malId);
 
                 Absent.Text = temp.Absents;
                 Area.Text = temp.Area;

@@ -6,9 +6,6 @@ using Android.Support.V4.App;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using SysaVia.Droid.Activities.Avvikshandsaming;
-using SysaVia.Droid.Activities.Base.Handle;
-using DataAccessLayer.Helpers;
 
 namespace SysaVia.Droid.Activities.Vernerunde.Register
 {
