@@ -58,7 +58,7 @@ namespace Device
                 case "screen":
                     return Screen();
                 case "wait":
-                    return (Host.WaitIdle(Timeout + Timeout) ? "" : Busy()) + Screen();
+                    return (Host.WaitIdle(Timeout + Timeout) ? "" : Busy(Timeout + Timeout)) + Screen();
                 case "online":
                     if (args.Length != 1 || (args[0] != "on" && args[0] != "off"))
                         return "error: usage: online on|off\n" + Screen();
@@ -74,6 +74,9 @@ namespace Device
             {
                 if (TopDialog() != null && name != "dialog" && name != "back" && name != "type" && name != "tap" && name != "check" && name != "longtap" && name != "image")
                     throw new DeviceError("a dialog is open: answer it first (dialog ..., back)");
+                // A snackbar lasts a few seconds: by the time the user does something else it has timed out.
+                if (name != "snack")
+                    Snackbar.DismissCurrent();
                 run(this, args, rest);
             });
         }
@@ -96,11 +99,11 @@ namespace Device
                 Host.Crash(e);
             }
             if (!Host.WaitIdle(Timeout))
-                error += Busy();
+                error += Busy(Timeout);
             return error + Screen();
         }
 
-        string Busy() => $"(the app is still working after {Timeout.TotalSeconds:0} s)\n";
+        static string Busy(TimeSpan waited) => $"(the app is still working after {waited.TotalSeconds:0} s)\n";
 
         sealed class DeviceError : Exception
         {

@@ -5,6 +5,7 @@ Console.Write(phone.Launch());
 string line;
 while (!phone.Quit && (line = Console.ReadLine()) != null)
 {
-    Console.WriteLine("> " + line);
+    if (Console.IsInputRedirected)
+        Console.WriteLine("> " + line);
     Console.Write(phone.Run(line));
 }

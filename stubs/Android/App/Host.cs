@@ -60,10 +60,18 @@ namespace Android.App
         /// <summary>Errors thrown by the app on the UI thread or in a service (on a phone: a crash), drained by the device.</summary>
         internal static readonly ConcurrentQueue<string> Crashes = new ConcurrentQueue<string>();
 
+        /// <summary>Thread-pool threads that were busy before the app started (a test runner's own, for one).</summary>
+        static readonly int baseline = BusyPoolThreads();
+
+        static int BusyPoolThreads()
+        {
+            ThreadPool.GetMaxThreads(out int max, out _);
+            ThreadPool.GetAvailableThreads(out int available, out _);
+            return max - available - (Thread.CurrentThread.IsThreadPoolThread ? 1 : 0);
+        }
+
         static Host()
         {
-            // On a phone the app's own files folder (Environment.SpecialFolder.Personal) always exists.
-            System.IO.Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.DoNotVerify));
             var listener = new MeterListener
             {
                 InstrumentPublished = (instrument, l) =>
@@ -154,13 +162,10 @@ namespace Android.App
         {
             var end = DateTime.UtcNow + timeout;
             DateTime? quiet = null;
-            int self = Thread.CurrentThread.IsThreadPoolThread ? 1 : 0;
             while (DateTime.UtcNow < end)
             {
-                ThreadPool.GetMaxThreads(out int max, out _);
-                ThreadPool.GetAvailableThreads(out int available, out _);
                 bool busy = Volatile.Read(ref pending) > 0 || Volatile.Read(ref asyncOps) > 0 || Volatile.Read(ref http) > 0
-                    || Service.Running > 0 || ThreadPool.PendingWorkItemCount > 0 || max - available > self;
+                    || Service.Running > 0 || ThreadPool.PendingWorkItemCount > 0 || BusyPoolThreads() > baseline;
                 if (busy)
                     quiet = null;
                 else if (quiet == null)
@@ -213,6 +218,8 @@ namespace Android.App
 
         internal static void Launch(Intent intent, Activity caller, int requestCode, Support.V4.App.Fragment fragment)
         {
+            // On a phone the app's own files folder (Environment.SpecialFolder.Personal) always exists.
+            System.IO.Directory.CreateDirectory(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.DoNotVerify));
             if ((intent.Flags & ActivityFlags.ClearTask) != 0 && (intent.Flags & ActivityFlags.NewTask) != 0)
                 foreach (var a in Stack.ToList())
                     a.Finish();

@@ -268,8 +268,7 @@ namespace SysaVia.Droid.Activities.Hours
             else
                 Common.Insert(entry);
 
-            // The next registration starts from this day and project.
-            settings.chosenDate = entry.Date;
+            // The next registration starts with this project.
             settings.standardProjectId = settings.tempProjectId;
             Common.Update(settings);
 
