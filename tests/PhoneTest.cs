@@ -10,6 +10,12 @@ namespace SysaVia.Tests
     {
         protected Phone Phone { get; } = new Phone();
 
+        protected PhoneTest()
+        {
+            // The phone outlives a test: each one starts with the network on.
+            Android.App.Host.Online = true;
+        }
+
         /// <summary>The last screen the device printed.</summary>
         protected string Screen { get; private set; }
 

@@ -12,6 +12,8 @@ namespace SysaVia.LoginHelper
             var user = UserData.GetDefaultUser();
             if (user != null)
             {
+                userVars.serverUserId = user.ServerUserId;
+                userVars.serverComapanyId = user.ServerCompanyId;
                 if (has_internet)
                 {
                     var api = new API();

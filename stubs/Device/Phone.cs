@@ -33,6 +33,7 @@ namespace Device
         public Phone()
         {
             Assembly.Load("SysaVia.Droid");
+            Host.MeasureBaseline();
         }
 
         /// <summary>(Re)starts the launcher activity with these extras (int, bool or string) and returns the screen.</summary>

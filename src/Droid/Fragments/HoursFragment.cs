@@ -420,6 +420,7 @@ namespace SysaVia.Droid.Fragments
             else if (activityResult == Droid.ActivityResult.Update)
             {
                 numberOfHoursTotal = hlAdapter.UpdateItem(id, hour, dateFrom, dateTo);
+                UpdateTotalHoursText();
             }
             else if (activityResult == Droid.ActivityResult.Delete)
             {

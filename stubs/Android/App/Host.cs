@@ -61,7 +61,11 @@ namespace Android.App
         internal static readonly ConcurrentQueue<string> Crashes = new ConcurrentQueue<string>();
 
         /// <summary>Thread-pool threads that were busy before the app started (a test runner's own, for one).</summary>
-        static readonly int baseline = BusyPoolThreads();
+        static int baseline = BusyPoolThreads();
+
+        /// <summary>Measures the baseline again when a new phone starts: a test runner holds more threads once it
+        /// has run async tests.</summary>
+        internal static void MeasureBaseline() => baseline = BusyPoolThreads();
 
         static int BusyPoolThreads()
         {
