@@ -122,6 +122,38 @@ namespace SysaVia.Tests
             Assert.Empty(HourNotSyncedData.GetNonSyncedHours());
         }
 
+        static string DaysAgo(int days) => DateTime.Today.AddDays(-days).ToString("dd.MM.yyyy");
+
+        [Fact]
+        public void HourOutsidePeriod_IsNotListed_AndSwipeDeletesTheListedHour()
+        {
+            OpenHours();
+            AddHour("2");
+            Run("tap fab", "wait", $"type hourAddDate {DaysAgo(14)}", "type hourAddHours 4", "tap hourAddSave", "wait");
+
+            Assert.Contains("lblTotalHours TextView \"(2)\"", Screen);
+            Assert.DoesNotContain("rv_detalist_text_hours TextView \"4\"", Screen);
+
+            Run("swipe recyclerView1 0 left", "wait");
+            Assert.Contains("Ingen timer funnet for valgt periode", Screen);
+            Assert.Equal(4, Assert.Single(HourNotSyncedData.GetNonSyncedHours()).Hours);
+        }
+
+        [Fact]
+        public void HourEditedOutsidePeriod_LeavesTheOthersAndTheirTotal()
+        {
+            OpenHours();
+            AddHour("2");
+            Run("tap fab", "wait", "tap hourAddCardProject", "dialog 1", "type hourAddHours 3", "tap hourAddSave", "wait");
+            Assert.Contains("lblTotalHours TextView \"(5)\"", Screen);
+
+            Run("tap rv_detalist_text_hours#1", "wait", $"type hourAddDate {DaysAgo(14)}", "tap hourAddSave", "wait");
+
+            Assert.Contains("rv_detalist_text_hours TextView \"2\"", Screen);
+            Assert.DoesNotContain("rv_detalist_text_hours#1", Screen);
+            Assert.Contains("lblTotalHours TextView \"(2)\"", Screen);
+        }
+
         [Fact]
         public void NoRightToRegisterHours_GetsAlertInsteadOfScreen()
         {
@@ -152,9 +184,9 @@ namespace SysaVia.Tests
             Until("lblTotalHours TextView \"(6)\"");
             Assert.DoesNotContain("MainMenuNonSyncedItems", Screen);
 
-            // A synced row opens the screen with no entry: it closes again and changes nothing.
-            Run("tap rv_detalist_text_hours", "wait");
-            Assert.Contains("== MainMenuActivity", Screen);
+            // A synced row is not clickable: the tap opens nothing.
+            Assert.Contains("nothing reacts to it", Phone.Run("tap rv_detalist_text_hours"));
+            Assert.Contains("== MainMenuActivity", Run("wait"));
             Assert.DoesNotContain("HourAddActivity", Screen);
             Assert.Single(HourSyncedData.GetSyncedHours());
         }

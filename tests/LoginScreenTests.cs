@@ -83,6 +83,21 @@ namespace SysaVia.Tests
         }
 
         [Fact]
+        public void StoredLoggedOutUser_LogsInAgainWithServerDown_OpensMainMenuWithName()
+        {
+            LogInOnPhone();
+            Store.FindUser(101).IsActive = false;
+            Assert.StartsWith("== LoginActivity\n", Run("launch", "wait"));
+
+            ServerUnreachable();
+            LogInOnPhone();
+
+            Assert.StartsWith("== MainMenuActivity\n", Screen);
+            Assert.Contains("nav_drawer_header_username TextView \"Ola Nordmann\"", Run("menu"));
+            Assert.Equal(101, UserData.GetLoggedInUser().ServerUserId);
+        }
+
+        [Fact]
         public void ShortcutLaunch_NewNote_EndsInNoteScreen()
         {
             LogInOnPhone();

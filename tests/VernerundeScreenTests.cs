@@ -91,7 +91,7 @@ namespace SysaVia.Tests
         }
 
         [Fact]
-        public void Upload_SendsRoundToServer_AndItComesBackLockedAndUntouchable()
+        public void Upload_SendsRoundToServer_AndItComesBackLockedAndATapOpensNothing()
         {
             RegisterRoundFromList();
 
@@ -113,9 +113,11 @@ namespace SysaVia.Tests
             Assert.Contains("iconLeft ImageView closed_lock_item", Screen);
             Assert.Contains("iconRight ImageView deviation_small", Screen);
 
-            // The locked row reaches the screen with a server id, which closes at once with no change.
-            var before = Screen;
-            Assert.Equal(before, Run("tap caption1#0", "wait"));
+            // The locked row is not clickable: the tap opens nothing.
+            var screen = Phone.Run("tap caption1#0");
+            Assert.Contains("nothing reacts to it", screen);
+            Assert.Contains("fragments: VernerundeListFragment", Run("wait"));
+            Assert.DoesNotContain("VernerundeRegisterActivity", Screen);
             Assert.Single(DbContext.connection.Table<ServerVernerunde>().ToList());
             Assert.Empty(DbContext.connection.Table<Vernerunde>().ToList());
         }

@@ -60,7 +60,12 @@ namespace SysaVia.LoginHelper
                     var api = new API();
                     var new_user = api.LoginNonAsync(user.Username, user.Password, 30000);
                     if (new_user == null)
+                    {
+                        UserData.UpdateUsers(user, user);
+                        userVars.serverUserId = user.ServerUserId;
+                        userVars.serverComapanyId = user.ServerCompanyId;
                         return LoginEnums.LoginOkOffline;
+                    }
                     if (new_user.ServerUserId > 0)
                     {
                         user.LoggedIn = true;

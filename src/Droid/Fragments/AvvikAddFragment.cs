@@ -651,7 +651,7 @@ namespace SysaVia.Droid.Fragments
             ownerActivity.OverridePendingTransition(Resource.Transition.fragment_slide_left_enter, Resource.Transition.fragment_slide_left_exit);
         }
 
-        private void CancelEditmode()
+        public void CancelEditmode()
         {
             naAdapter.CancelEditMode();
 

@@ -217,6 +217,7 @@ namespace Android.App
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
+        public string Name { get; set; }
         public bool MainLauncher { get; set; }
         public ConfigChanges ConfigurationChanges { get; set; }
     }

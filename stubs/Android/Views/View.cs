@@ -31,7 +31,14 @@ namespace Android.Views
 
         public IBinder WindowToken => null;
 
-        public event EventHandler Click;
+        EventHandler click;
+
+        /// <summary>As setOnClickListener does, a subscription makes the view clickable.</summary>
+        public event EventHandler Click
+        {
+            add { click += value; Clickable = true; }
+            remove { click -= value; }
+        }
         public event EventHandler<LongClickEventArgs> LongClick;
 
         /// <summary>The group this view was added to, or null.</summary>
@@ -76,11 +83,11 @@ namespace Android.Views
             animation.Run();
         }
 
-        /// <summary>Device: a tap. The view raises Click when it has a handler and is enabled; a view without a
-        /// handler passes the tap on to its parent, as a touch goes to the innermost clickable view. True if anything reacted.</summary>
+        /// <summary>Device: a tap. The view raises Click when it has a handler, is clickable and is enabled; any other
+        /// view passes the tap on to its parent, as a touch goes to the innermost clickable view. True if anything reacted.</summary>
         internal virtual bool PerformClick()
         {
-            if (Click == null)
+            if (click == null || !Clickable)
                 return Parent != null && Parent.PerformClick();
             if (!Enabled)
                 return false;
@@ -90,7 +97,7 @@ namespace Android.Views
 
         internal void RaiseClick()
         {
-            Click?.Invoke(this, EventArgs.Empty);
+            click?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Device: a long press, passed on to the parent like a tap. True if anything reacted.</summary>

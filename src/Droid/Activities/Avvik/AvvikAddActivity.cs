@@ -64,6 +64,8 @@ namespace SysaVia.Droid.Activities.Avvik
 
             SetupToolbar();
 
+            SetTempSettingsID();
+
             parentView = FindViewById<RelativeLayout>(Resource.Id.avvikParentView);
 
             // The fragment reads these statics, so they are assigned before the transaction adds
@@ -216,14 +218,7 @@ namespace SysaVia.Droid.Activities.Avvik
 
             if (AvvikAddFragment.naAdapter.editMode)
             {
-                AvvikAddFragment.naAdapter.CancelEditMode();
-                toolbar.Menu.FindItem(Resource.Id.action_deleteimage).SetVisible(false);
-                toolbar.Menu.FindItem(Resource.Id.action_updateimagetitle).SetVisible(false);
-                toolbar.Menu.FindItem(Resource.Id.action_markall).SetVisible(true);
-                if (editAvvik)
-                    Title = GetString(Resource.String.avvikUpdate);
-                else
-                    Title = GetString(Resource.String.avvik);
+                avvikAddFragment.CancelEditmode();
             }
             else if (fragment != null && fragment.IsVisible)
             {

@@ -19,7 +19,7 @@ namespace SysaVia.Droid.Activities.Login
     /// user name and password form is shown. A home-screen shortcut's "shortcutCode" extra is
     /// handed on to MainMenuActivity, which opens the add screen it names.
     /// </summary>
-    [Activity(Label = "@string/MainMenuTitle", MainLauncher = true, ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
+    [Activity(Label = "@string/MainMenuTitle", Name = "no.qualeria.sysavia.LoginActivity", MainLauncher = true, ConfigurationChanges = Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize)]
     public class LoginActivity : AppCompatActivity
     {
         private EditText username;

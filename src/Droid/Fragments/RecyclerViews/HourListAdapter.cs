@@ -101,8 +101,8 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
         }
 
         /// <summary>
-        /// Adds the entry and returns the running total, which grows only if the entry's date is
-        /// inside dateFrom..dateTo, both ends included. Example: total 7.5 plus a 2-hour entry in
+        /// Adds the entry only if its date is inside dateFrom..dateTo, both ends included, and
+        /// returns the running total, which grows by its hours. Example: total 7.5 plus a 2-hour entry in
         /// range gives 9.5.
         /// </summary>
         public double InsertItem(int id, double numberOfHoursTotal, HoursNotSynced hourDB, DateTime dateFrom, DateTime dateTo)
@@ -118,14 +118,12 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
             newItem.LocalTimeTypeId = hourDB.LocalTimeTypeId;
             newItem.Note = hourDB.Note;
 
-            // The entry is added to the list even when its date is out of range; in that case no
-            // insert is reported.
-            hours.Add(newItem);
-
-            SortList();
-
             if (newItem.Date >= dateFrom && newItem.Date <= dateTo)
             {
+                hours.Add(newItem);
+
+                SortList();
+
                 numberOfHoursTotal += hourDB.Hours;
 
                 if (hours.Count == 1)
@@ -173,8 +171,7 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
 
                     SortList();
 
-                    // An entry moved outside the range is removed at its index from before the
-                    // sort, as the else branch shows.
+                    // An entry moved outside the range is removed from the list.
                     if (hourDB.Date >= dateFrom && hourDB.Date <= dateTo)
                     {
                         for (int j = 0; j < hours.Count; j++)
@@ -196,9 +193,7 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                     }
                     else
                     {
-                  
-                        hours.RemoveAt(i);
-                        NotifyItemRemoved(i);
+                        RemoveItem(id);
                     }
 
                     return NumberOfTotalHours();

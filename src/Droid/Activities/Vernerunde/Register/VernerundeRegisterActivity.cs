@@ -53,14 +53,6 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 
             closeAfterFinished = Intent.GetBooleanExtra("c", false);
 
-            // A locked round of the server is listed with its server id, which is no local round,
-            // so there is nothing to edit: the screen closes with no change.
-            if (EditVernerunde && VernerundeData.GetVernerunde(malId) == null)
-            {
-                OkClick();
-                return;
-            }
-
             SetupToolbar();
             SetTempSettingsID();
             // The pages read the list while they are created, so it is built before they are added.
