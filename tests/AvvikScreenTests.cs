@@ -10,18 +10,6 @@ namespace SysaVia.Tests
     /// </summary>
     public class AvvikScreenTests : PhoneTest
     {
-        /// <summary>A small real JPEG written into the test's HOME; returns its path.</summary>
-        static string Photo(string name)
-        {
-            using var bitmap = new SKBitmap(40, 30);
-            bitmap.Erase(SKColors.Orange);
-            using var image = SKImage.FromBitmap(bitmap);
-            using var jpeg = image.Encode(SKEncodedImageFormat.Jpeg, 90);
-            string path = Path.Combine(Environment.GetEnvironmentVariable("HOME"), name);
-            File.WriteAllBytes(path, jpeg.ToArray());
-            return path;
-        }
-
         /// <summary>Logs in and opens the deviation list from the drawer.</summary>
         string OpenDeviations()
         {
@@ -36,18 +24,10 @@ namespace SysaVia.Tests
 
         static Avvik Stored(string title) => DbContext.connection.Table<Avvik>().ToList().Single(a => a.Title == title);
 
-        /// <summary>Shows the screen again until it holds the text (a timer of the app redraws the list).</summary>
-        void Until(string text)
-        {
-            for (int i = 0; i < 50 && !Run("screen").Contains(text); i++)
-                Thread.Sleep(100);
-            Assert.Contains(text, Screen);
-        }
-
         [Fact]
         public void NewReports_StoredWithTheirProject_AndEditKeepsItsOwn()
         {
-            string photo = Photo("stige.jpg");
+            string photo = Photo("stige.jpg", 40, 30, SKColors.Orange);
             OpenDeviations();
 
             // Not picked: the screen shows the standard project (the first synced one) and stores it.
@@ -93,7 +73,7 @@ namespace SysaVia.Tests
         [Fact]
         public void BackInPhotoSelection_GivesTheNormalMenuAgain()
         {
-            string photo = Photo("stige.jpg");
+            string photo = Photo("stige.jpg", 40, 30, SKColors.Orange);
             OpenDeviations();
             Run("tap fab", "wait", "tap relativelayoutAnmarkningAdd_text_Camera", $"image {photo}", "wait", "dialog Ok");
 
@@ -114,7 +94,7 @@ namespace SysaVia.Tests
         [Fact]
         public void SwipeDeleteUndo_ThenUpload_ReportWithPhotosReachesServerAndRowTurnsSynced()
         {
-            string photo = Photo("stige.jpg");
+            string photo = Photo("stige.jpg", 40, 30, SKColors.Orange);
             OpenDeviations();
             Run("tap fab", "wait", "tap relativelayoutAnmarkningAdd_text_Gallery", "dialog Ok", $"image {photo} {photo}", "wait", "dialog Ok");
             Run("tap linearLayoutAddAvvikProject", KontorbyggSentrum, "type edittextAddAvvikFragmentTitle Løs stige",

@@ -20,14 +20,6 @@ namespace SysaVia.Tests
             return Run("dialog Ok");
         }
 
-        /// <summary>Shows the screen again until it holds the text (a timer of the app redraws the list).</summary>
-        void Until(string text)
-        {
-            for (int i = 0; i < 50 && !Run("screen").Contains(text); i++)
-                Thread.Sleep(100);
-            Assert.Contains(text, Screen);
-        }
-
         [Fact]
         public void AddFromList_ShowsRowWithChoicesAndNewTotal()
         {

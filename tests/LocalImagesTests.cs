@@ -6,18 +6,6 @@ namespace SysaVia.Tests
     /// <summary>The Settings cards' local images screens (LocalImagesActivity, LocalImagesAvvik) and the full-screen photo.</summary>
     public class LocalImagesTests : PhoneTest
     {
-        /// <summary>A small real JPEG of one colour, written into the test's HOME; returns its path.</summary>
-        static string Photo(string name, int width, int height, SKColor colour)
-        {
-            using var bitmap = new SKBitmap(width, height);
-            bitmap.Erase(colour);
-            using var image = SKImage.FromBitmap(bitmap);
-            using var jpeg = image.Encode(SKEncodedImageFormat.Jpeg, 90);
-            string path = Path.Combine(Environment.GetEnvironmentVariable("HOME"), name);
-            File.WriteAllBytes(path, jpeg.ToArray());
-            return path;
-        }
-
         /// <summary>Asserts the stored bytes are the photo of that size and colour; returns "WxH".</summary>
         static string StoredPhoto(byte[] bytes, int width, int height, SKColor colour)
         {

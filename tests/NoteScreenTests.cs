@@ -14,18 +14,6 @@ namespace SysaVia.Tests
     {
         const string NoRows = "rv_text_missing_item TextView \"Ingen notater funnet for valgt periode\"";
 
-        /// <summary>A small real JPEG of one colour, written into the test's HOME; returns its path.</summary>
-        static string Photo(string name, int width, int height, SKColor colour)
-        {
-            using var bitmap = new SKBitmap(width, height);
-            bitmap.Erase(colour);
-            using var image = SKImage.FromBitmap(bitmap);
-            using var jpeg = image.Encode(SKEncodedImageFormat.Jpeg, 90);
-            string path = Path.Combine(Environment.GetEnvironmentVariable("HOME"), name);
-            File.WriteAllBytes(path, jpeg.ToArray());
-            return path;
-        }
-
         /// <summary>The sizes ("WxH") of a stored note's photos in the order they were added.</summary>
         static string[] StoredPhotos(int noteId) => NoteImageData.GetNoteImages(noteId).OrderBy(i => i.ImageId)
             .Select(i => { using var b = SKBitmap.Decode(i.Image); return $"{b.Width}x{b.Height}"; }).ToArray();

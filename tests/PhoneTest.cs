@@ -1,4 +1,5 @@
 using Device;
+using SkiaSharp;
 
 namespace SysaVia.Tests
 {
@@ -31,6 +32,26 @@ namespace SysaVia.Tests
                 Assert.DoesNotContain("still busy", Screen);
             }
             return Screen;
+        }
+
+        /// <summary>A small real JPEG of one colour, written into the test's HOME; returns its path.</summary>
+        protected static string Photo(string name, int width, int height, SKColor colour)
+        {
+            using var bitmap = new SKBitmap(width, height);
+            bitmap.Erase(colour);
+            using var image = SKImage.FromBitmap(bitmap);
+            using var jpeg = image.Encode(SKEncodedImageFormat.Jpeg, 90);
+            string path = Path.Combine(Environment.GetEnvironmentVariable("HOME"), name);
+            File.WriteAllBytes(path, jpeg.ToArray());
+            return path;
+        }
+
+        /// <summary>Shows the screen again until it holds the text (a timer of the app redraws the list).</summary>
+        protected void Until(string text)
+        {
+            for (int i = 0; i < 50 && !Run("screen").Contains(text); i++)
+                Thread.Sleep(100);
+            Assert.Contains(text, Screen);
         }
 
         /// <summary>Starts the app and logs in through the login screen.</summary>
