@@ -117,8 +117,7 @@ namespace SysaVia.Tests
             Run("menu sync");
             Assert.Contains("dialog: Last opp", Screen);
             Run("dialog OK", "wait");
-            for (var end = DateTime.UtcNow.AddSeconds(5); Screen.Contains("MainMenuProgressBar") && DateTime.UtcNow < end; Thread.Sleep(100))
-                Run("wait");
+            UntilUploadEnds();
 
             var sent = Assert.Single(Store.Avvik);
             Assert.Equal(("Løs stige", 101, ProjectId("Kontorbygg Sentrum")), (sent.Title, sent.ServerUserID, sent.LocalProjectID));

@@ -29,14 +29,6 @@ namespace SysaVia.Tests
         string NewNoteWithCameraPhoto(string photo) =>
             Run("tap fab", "wait", "tap noteAdd_addPhotoButton", $"image {photo}", "dialog Ok");
 
-        /// <summary>Shows the screen again until the upload has ended and a timer of the app has redrawn the list
-        /// (which also hides the progress bar).</summary>
-        void UntilUploaded()
-        {
-            for (int i = 0; i < 50 && (NoteData.GetNonSyncedNotes().Count > 0 || Run("screen").Contains("MainMenuProgressBar")); i++)
-                Thread.Sleep(100);
-        }
-
         [Fact]
         public void Note_WithProjectAndTwoPhotos_IsSavedEditedAndDeleted_AndNeedsATitle()
         {
@@ -129,7 +121,7 @@ namespace SysaVia.Tests
             Run("menu action_note_sync");
             Assert.Contains("dialog: Last opp notater", Screen);
             Run("dialog OK", "wait");
-            UntilUploaded();
+            UntilUploadEnds();
 
             var sent = Assert.Single(Store.Notes, n => n.Title == "Befaring");
             Assert.Equal((101, note.LocalProjectId), (sent.ServerUserId, sent.LocalProjectID));

@@ -54,6 +54,17 @@ namespace SysaVia.Tests
             Assert.Contains(text, Screen);
         }
 
+        /// <summary>After an upload: shows the screen again until the list's progress bar is gone (a one-second timer
+        /// of the app reloads the list once the upload service has stopped).</summary>
+        protected void UntilUploadEnds()
+        {
+            for (int i = 0; i < 50 && Screen.Contains("MainMenuProgressBar"); i++)
+            {
+                Thread.Sleep(100);
+                Run("wait");
+            }
+        }
+
         /// <summary>Starts the app and logs in through the login screen.</summary>
         protected string LogInOnPhone(string username = "ola", string password = "ola123") =>
             Run("launch", $"type loginUsername {username}", $"type loginPassword {password}", "tap loginButton", "wait");

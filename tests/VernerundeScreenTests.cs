@@ -96,9 +96,7 @@ namespace SysaVia.Tests
             RegisterRoundFromList();
 
             Run("menu uploadVernerunde", "dialog OK", "wait");
-            // The list reloads from a one-second timer once the upload service has stopped.
-            for (var end = DateTime.UtcNow.AddSeconds(5); Screen.Contains("MainMenuProgressBar") && DateTime.UtcNow < end; Thread.Sleep(100))
-                Run("wait");
+            UntilUploadEnds();
 
             var sent = Assert.Single(Store.VernerundeDetails.Values);
             Assert.Equal(("7", "Vernerunde byggeplass", true), (sent.Number, sent.Title, sent.HasAvvik));
