@@ -81,6 +81,26 @@ namespace SysaVia.Tests
         }
 
         [Fact]
+        public void BackInPhotoSelection_GivesTheNormalMenuAgain_AndTheNoteIsSaved()
+        {
+            string photo = Photo("mur.jpg", 40, 30, SKColors.Gray);
+            OpenNotes();
+            NewNoteWithCameraPhoto(photo);
+            Run("tap noteAdd_addImage", "dialog Ok", $"image {photo}", "type text_noteTitle Befaring", "longtap imageview#0");
+            Assert.Contains("title: Velg bilder\n", Screen);
+
+            Run("back");
+            Assert.StartsWith("== NoteAddActivity", Screen);
+            Assert.DoesNotContain("dialog:", Screen);
+            Assert.Contains("title: Nytt notat\n", Screen);
+            Assert.Contains("menu: save_note \"Lagre\"  delete_note \"Slett\"  fullscreen \"Fullskjerm\"\n", Screen);
+
+            Run("menu save_note", "dialog Ok");
+            Assert.Contains("rv_note_item_text_caption_2 TextView \"Befaring (Skolebygg Nord)\"", Screen);
+            Assert.Equal(new[] { "40x30", "40x30" }, StoredPhotos(Assert.Single(NoteData.GetNonSyncedNotes())._id));
+        }
+
+        [Fact]
         public void NoteList_ByPeriod_SwipeDeleteUndo_AndUploadLocksTheRow()
         {
             string photo = Photo("camera.jpg", 40, 30, SKColors.Red);

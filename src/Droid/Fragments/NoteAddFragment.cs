@@ -610,7 +610,7 @@ namespace SysaVia.Droid.Fragments
             ownerActivity.OverridePendingTransition(Resource.Drawable.fadein, Resource.Drawable.fadeout_slow);
         }
 
-        private void CancelEditmode()
+        public void CancelEditmode()
         {
             naAdapter.CancelEditMode();
             menuCheckNone.SetVisible(false);

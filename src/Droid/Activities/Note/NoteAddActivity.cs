@@ -208,18 +208,7 @@ namespace SysaVia.Droid.Activities.Note
             // view, and only then the note itself.
             if (NoteAddFragment.naAdapter.editMode == true)
             {
-                NoteAddFragment.naAdapter.CancelEditMode();
-                toolbar.Menu.FindItem(Resource.Id.item_openImg).SetVisible(false);
-                toolbar.Menu.FindItem(Resource.Id.item_delImg).SetVisible(false);
-                toolbar.Menu.FindItem(Resource.Id.item_add).SetVisible(true);
-                if (editNote)
-                {
-                    Title = GetString(Resource.String.noteEdit);
-                }
-                else
-                {
-                    Title = GetString(Resource.String.noteAdd);
-                }
+                noteAddFragment.CancelEditmode();
             }
             // if the image fragment is visible, hide it
             else if (frag != null && frag.IsVisible)
