@@ -96,6 +96,17 @@ namespace SysaVia.Tests
         }
 
         [Fact]
+        public void HoursWithTheOtherDecimalSeparator_AreSavedAsTyped()
+        {
+            OpenHours();
+            string other = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator == "," ? "7.5" : "7,5";
+            AddHour(other);
+
+            Assert.Contains($"rv_detalist_text_hours TextView \"{7.5}\"", Screen);
+            Assert.Equal(7.5, Assert.Single(HourNotSyncedData.GetNonSyncedHours()).Hours);
+        }
+
+        [Fact]
         public void InvalidHoursRefused_AndBackDiscards_StoreNothing()
         {
             OpenHours();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace SysaVia.Droid.ConvertionHelper
 {
@@ -13,7 +14,9 @@ namespace SysaVia.Droid.ConvertionHelper
             double val = -1;
             try
             {
-                val = Convert.ToDouble(s);
+                // Float takes no group separators, so the other culture's decimal separator fails
+                // here instead of being dropped, e.g. "7,5" does not become 75 on a dot culture.
+                val = double.Parse(s, NumberStyles.Float);
             }
             catch (Exception)
             {
@@ -22,14 +25,14 @@ namespace SysaVia.Droid.ConvertionHelper
                     // The swaps try both decimal separators regardless of the current culture,
                     // e.g. "7.5" becomes "7,5".
                     s = s.Replace('.', ',');
-                    val = Convert.ToDouble(s);
+                    val = double.Parse(s, NumberStyles.Float);
                 }
                 catch (Exception)
                 {
                     try
                     {
                         s = s.Replace(',', '.');
-                        val = Convert.ToDouble(s);
+                        val = double.Parse(s, NumberStyles.Float);
                     }
                     catch (Exception)
                     {
