@@ -25,7 +25,7 @@ namespace SysaVia.Tests
         }
 
         [Fact]
-        public void UploadHours_Refused_KeepsPendingMarkedAsUploading()
+        public void UploadHours_Refused_KeepsPendingAndCountsThem()
         {
             LogIn("kari", "kari123");
             AddPendingHours();
@@ -35,9 +35,9 @@ namespace SysaVia.Tests
             Assert.Equal(2, HourNotSyncedData.GetNonSyncedHours().Count);
             Assert.Empty(HourSyncedData.GetSyncedHours());
             Assert.Empty(Store.Hours);
-            // The rows stay marked as being uploaded, so the pending count leaves them out.
-            Assert.True(HoursInSyncData.HasItems());
-            Assert.Equal(0, HourNotSyncedData.GetNonSyncedHoursCount());
+            // No row stays marked as being uploaded, so the pending count still shows them.
+            Assert.False(HoursInSyncData.HasItems());
+            Assert.Equal(2, HourNotSyncedData.GetNonSyncedHoursCount());
         }
 
         [Fact]

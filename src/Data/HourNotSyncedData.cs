@@ -96,7 +96,7 @@ namespace SysaVia.Data
 			Common.InsertAll(hoursInSyncs);
 
 			// The pending entries move to the synced list only when the server accepts them. On
-			// failure they stay pending and HoursInSync keeps its marks.
+			// failure they stay pending; the marks are cleared either way once the request is done.
 			var uploadSuccess =  api.RegisterHours(nonSyncedHours);
 
 			if(uploadSuccess)
@@ -124,6 +124,7 @@ namespace SysaVia.Data
 					Common.Delete(nonSyncedHour);
 				}
 			}
+			DbContext.connection.Execute("DELETE FROM HoursInSync");
 
 			return uploadSuccess;
         }
