@@ -12,7 +12,11 @@ namespace SysaVia.Droid
     /// </summary>
     public class AlertHelper
     {
-        public int SingleChoiceItemList(Context owner, string[] items, string title, int itemSelectedBefore)
+        /// <summary>
+        /// The dialog does not wait for the user: the value returned is the selection before it,
+        /// and the row the user taps is passed to ItemSelected.
+        /// </summary>
+        public int SingleChoiceItemList(Context owner, string[] items, string title, int itemSelectedBefore, Action<int> ItemSelected)
         {
             int itemSelectedAfter = itemSelectedBefore;
 
@@ -23,11 +27,12 @@ namespace SysaVia.Droid
                 // Which is the zero-based index of the tapped row. Dismissing on the first tap
                 // makes choosing an item the confirmation, so no separate OK button is needed.
                 itemSelectedAfter = itemSelected.Which;
+                ItemSelected(itemSelectedAfter);
                 ((AlertDialog)alertDialog).Dismiss();
             });
-            builder.SetTitle("@strings/selectProject")
+            builder.SetTitle(title)
                 .SetCancelable(true)
-                .SetPositiveButton("@strings/cancel", (e, f) => { });
+                .SetPositiveButton(Resource.String.cancel, (e, f) => { });
             builder.Show();
 
             return itemSelectedAfter;
