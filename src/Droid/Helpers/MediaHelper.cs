@@ -160,7 +160,10 @@ namespace SysaVia.Droid.Helpers
             // The first pass reads only the size, so the full image is not loaded just to measure
             // it.
             var options = new BitmapFactory.Options { InJustDecodeBounds = true };
-            BitmapFactory.DecodeStream(owner.ContentResolver.OpenInputStream(item), null, options);
+            using (Stream input = owner.ContentResolver.OpenInputStream(item))
+            {
+                BitmapFactory.DecodeStream(input, null, options);
+            }
 
             int actualwidth = options.OutWidth;
             int actualheight = options.OutHeight;
@@ -178,17 +181,31 @@ namespace SysaVia.Droid.Helpers
             }
 
             // The stream is opened again because the first decode used up the earlier one.
-            Bitmap bmp = BitmapFactory.DecodeStream(owner.ContentResolver.OpenInputStream(item), null, options);
+            Bitmap bmp;
+            using (Stream input = owner.ContentResolver.OpenInputStream(item))
+            {
+                bmp = BitmapFactory.DecodeStream(input, null, options);
+            }
             ExifInterface exif;
             // The stream constructor exists from API 24; before that the orientation is read from
-            // the URI path.
+            // a file, and the path of a content URI is no file, so the image is copied to one.
             if ((int)Build.VERSION.SdkInt >= ((int)Android.OS.BuildVersionCodes.N))
             {
-                exif = new ExifInterface(owner.ContentResolver.OpenInputStream(item));
+                using (Stream input = owner.ContentResolver.OpenInputStream(item))
+                {
+                    exif = new ExifInterface(input);
+                }
             }
             else
             {
-                exif = new ExifInterface(item.Path);
+                File copy = File.CreateTempFile("exif", ".jpg", owner.GetExternalFilesDir(Android.OS.Environment.DirectoryPictures));
+                using (Stream input = owner.ContentResolver.OpenInputStream(item))
+                using (Stream output = System.IO.File.Create(copy.AbsolutePath))
+                {
+                    input.CopyTo(output);
+                }
+                exif = new ExifInterface(copy.AbsolutePath);
+                copy.Delete();
             }
 
             Orientation orientation = (Orientation)exif.GetAttributeInt(ExifInterface.TagOrientation, (int)Orientation.Normal);
