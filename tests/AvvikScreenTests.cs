@@ -92,6 +92,24 @@ namespace SysaVia.Tests
         }
 
         [Fact]
+        public void PhotosDeletedOneAtATime_TheRemainingPhotoShowsItsOwnTitle()
+        {
+            string photo = Photo("stige.jpg", 40, 30, SKColors.Orange);
+            OpenDeviations();
+            Run("tap fab", "wait", "tap relativelayoutAnmarkningAdd_text_Gallery", "dialog Ok", $"image {photo} {photo} {photo}", "wait", "dialog Ok");
+            Run("tap imageview#1", "wait", "dialog Ok", "type image_title Andre", "menu save", "wait");
+
+            // The first photo and then the titled one are each selected with a long press and deleted.
+            Run("longtap imageview#0", "menu menu_avvik_delete", "dialog OK");
+            Run("longtap imageview#0", "menu menu_avvik_delete", "dialog OK");
+
+            Assert.Contains("recyclerviewAvvikAdd RecyclerView (1 rows)", Screen);
+            Assert.Equal("", Assert.Single(DbContext.connection.Table<AvvikImages>().ToList()).Imagetitle);
+            Assert.Contains("- TextView \"Uten tittel\"", Screen);
+            Assert.DoesNotContain("Andre", Screen);
+        }
+
+        [Fact]
         public void SwipeDeleteUndo_ThenUpload_ReportWithPhotosReachesServerAndRowTurnsSynced()
         {
             string photo = Photo("stige.jpg", 40, 30, SKColors.Orange);

@@ -105,8 +105,9 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
 
                 AvvikAddItems view = holder as AvvikAddItems;
 
-                view.ImageCheck.SetImageResource(Resource.Drawable.ic_circle);
-                view.ImageCheck.Visibility = ViewStates.Gone;
+                // A cell bound while selecting shows its check, marked if its image is selected.
+                view.ImageCheck.SetImageResource(positionsToDelete.Contains(avvikImageID[position]) ? Resource.Drawable.ic_checkmark : Resource.Drawable.ic_circle);
+                view.ImageCheck.Visibility = editMode ? ViewStates.Visible : ViewStates.Gone;
 
                 Point size = new Point();
                 owner.WindowManager.DefaultDisplay.GetSize(size);
@@ -150,8 +151,9 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                 Bitmap finalBitmap = BitmapFactory.DecodeByteArray(avvikImage.Image, 0, avvikImage.Image.Length, options);
 
                 // The scaled copy is a separate bitmap, so the full decode can be recycled right
-                // after.
-                view.Image.SetImageBitmap(Bitmap.CreateScaledBitmap(finalBitmap, newWidth, newHeight, false));
+                // after; at an unchanged size the full decode itself comes back and is kept.
+                Bitmap scaledBitmap = Bitmap.CreateScaledBitmap(finalBitmap, newWidth, newHeight, false);
+                view.Image.SetImageBitmap(scaledBitmap);
 
                 view.Image.Clickable = true;
                 view.Image.LongClickable = true;
@@ -160,11 +162,15 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                 view.ImageCheck.Id = avvikImage.ImageId;
                 view.ImageDescription.Id = avvikImage.ImageId;
 
-                //add to list to check editmode
+                //add to list to check editmode; the entries of this image, and of these views bound
+                //before to another image (their Id is now this image id), are dropped first
+                imageCheck.RemoveAll(x => x.Id == avvikImage.ImageId);
+                titles.RemoveAll(x => x.Id == avvikImage.ImageId);
                 imageCheck.Add(view.ImageCheck);
                 titles.Add(view.ImageDescription);
 
-                finalBitmap.Recycle();
+                if (scaledBitmap != finalBitmap)
+                    finalBitmap.Recycle();
                 finalBitmap = null;
 
                 SetImageTitle(avvikImage.Imagetitle, position);
@@ -190,11 +196,14 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
             // line up with grid positions.
             int index = titles.FindIndex(x => x.Id == avvikImageId);
 
+            // A cell that is not bound gets its title when it is bound.
+            if (index == -1)
+                return;
 
             string title = AvvikImageData.GetAvvikImage(avvikImageId).Imagetitle;
 
             //set default title if empty
-            if (title == string.Empty)
+            if (string.IsNullOrEmpty(title))
             {
                 titles[index].Text = owner.GetString(Resource.String.no_title);
             }
@@ -249,11 +258,9 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
 
             avvikImageID.RemoveAt(position);
 
-            int index = imageCheck.FindIndex(x => x.Id == avvikImageId);
-            imageCheck.RemoveAt(index);
-
-            index = titles.FindIndex(x => x.Id == avvikImageId);
-            titles.RemoveAt(index);
+            // A cell that is not bound has no entries, so nothing is removed for it.
+            imageCheck.RemoveAll(x => x.Id == avvikImageId);
+            titles.RemoveAll(x => x.Id == avvikImageId);
 
             NotifyItemRemoved(position);
         }
