@@ -113,11 +113,11 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
             avvik_list.Add(avvik);
             this.SortList();
 
-            // A first entry replaces the single placeholder row, so position 1 (ITEM_NOT_FOUND +
-            // 1) is reported as inserted.
+            // A first entry replaces the single placeholder row, so the count stays 1 and row 0
+            // is reported as changed.
             if (avvik_list.Count == 1)
             {
-                NotifyItemInserted(ITEM_NOT_FOUND + 1);
+                NotifyItemChanged(0);
             }
             else
             {
@@ -184,7 +184,11 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                 if (avvik_list[i].Id == id)
                 {
                     avvik_list.RemoveAt(i);
-                    NotifyItemRemoved(i);
+                    // The last entry gives way to the placeholder row, so the count stays 1.
+                    if (avvik_list.Count == 0)
+                        NotifyItemChanged(0);
+                    else
+                        NotifyItemRemoved(i);
                     break;
                 }
             }
@@ -193,7 +197,10 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
         public void RemoveItemAt(int position)
         {
             avvik_list.RemoveAt(position);
-            NotifyItemRemoved(position);
+            if (avvik_list.Count == 0)
+                NotifyItemChanged(0);
+            else
+                NotifyItemRemoved(position);
         }
 
         void OnClick(int position)

@@ -128,9 +128,9 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
 
                 if (hours.Count == 1)
                 {
-                    // A first entry replaces the single placeholder row, so position 1 is reported
-                    // as inserted.
-                    NotifyItemInserted(ITEM_NOT_FOUND + 1);
+                    // A first entry replaces the single placeholder row, so the count stays 1 and
+                    // row 0 is reported as changed.
+                    NotifyItemChanged(0);
                 }
                 else
                 {
@@ -193,7 +193,13 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                     }
                     else
                     {
-                        RemoveItem(id);
+                        // Found by id, as the sort may have moved it, and reported at the row it
+                        // was shown in.
+                        hours.RemoveAt(hours.FindIndex(h => h.id == id));
+                        if (hours.Count == 0)
+                            NotifyItemChanged(0);
+                        else
+                            NotifyItemRemoved(fromPosition);
                     }
 
                     return NumberOfTotalHours();
@@ -226,7 +232,11 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                 if (hours[i].id == id)
                 {
                     hours.RemoveAt(i);
-                    NotifyItemRemoved(i);
+                    // The last entry gives way to the placeholder row, so the count stays 1.
+                    if (hours.Count == 0)
+                        NotifyItemChanged(0);
+                    else
+                        NotifyItemRemoved(i);
                     break;
                 }
             }
@@ -235,7 +245,10 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
         public void RemoveItemAt(int position)
         {
             hours.RemoveAt(position);
-            NotifyItemRemoved(position);
+            if (hours.Count == 0)
+                NotifyItemChanged(0);
+            else
+                NotifyItemRemoved(position);
         }
 
         void OnClick(int position)
