@@ -101,14 +101,14 @@ namespace SysaVia.Droid.Fragments
                 mailIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
                 mailIntent.AddFlags(ActivityFlags.GrantWriteUriPermission);
                 mailIntent.SetType("application/octet-stream");
-                // The database is copied to public Pictures under a fixed name so the mail app can
-                // read it through the FileProvider.
+                // The database is copied under a fixed name to the app's own Pictures folder, not
+                // the shared one, so the mail app reads it only through the FileProvider.
                 string _dbName = "BSPDA.db3";
                 string dbFilePath = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal), _dbName);
 
                 string filename = "sikkerhetskopi.db3";
 
-                string externalStoragePictures = System.IO.Path.Combine(global::Android.OS.Environment.GetExternalStoragePublicDirectory(global::Android.OS.Environment.DirectoryPictures).AbsolutePath, GetString(Resource.String.image_path));
+                string externalStoragePictures = ownerActivity.GetExternalFilesDir(global::Android.OS.Environment.DirectoryPictures).AbsolutePath;
                 Java.IO.File directory = new Java.IO.File(externalStoragePictures);
                 directory.Mkdirs();
                 Java.IO.File imagefile = new Java.IO.File(directory, filename);
@@ -154,8 +154,8 @@ namespace SysaVia.Droid.Fragments
         {
             if((int)Build.VERSION.SdkInt >= ((int)Android.OS.BuildVersionCodes.M))
             {
-                // Writing the copy to public storage needs the write permission at run time from
-                // API 23.
+                // From API 23 the storage write permission is asked for at run time before the
+                // copy is written.
                 if (ContextCompat.CheckSelfPermission(ownerActivity, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Denied)
                 {
                     RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, RequestCode.WriteExternalStorage);
