@@ -133,6 +133,12 @@ namespace SysaVia.Droid.Fragments
                 }
 
                 Common.Update<Settings>(settings);
+                // The fields are refilled from avvik below, so what the user has typed while the
+                // sync ran is kept in avvik first.
+                avvik.Title = avvikTitle.Text;
+                avvik.Description = avvikDescription.Text;
+                avvik.Cause = avvikCause.Text;
+                avvik.Measures = avvikMeasures.Text;
                 PopulateViewWithStandardValues();
                 progress_projects.Visibility = ViewStates.Gone;
             });
@@ -152,10 +158,13 @@ namespace SysaVia.Droid.Fragments
             avvikMeasures = view.FindViewById<AppCompatEditText>(Resource.Id.edittextAddAvvikFragmentMeasures);
             imageLoadingProgressBar = view.FindViewById<ProgressBar>(Resource.Id.progressbarAvvikAddImageLoading);
             // The switch and its row are looked up on the activity rather than on this fragment's
-            // view, so they belong to the activity layout.
+            // view, so they belong to the activity layout and outlive a rebuilt view; each handler
+            // is removed before it is added.
             switchClosed = ownerActivity.FindViewById<SwitchCompat>(Resource.Id.switchAvvikAddIsClosed);
+            switchClosed.CheckedChange -= SwitchClosed_CheckedChange;
             switchClosed.CheckedChange += SwitchClosed_CheckedChange;
 
+            ownerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayoutAvvikIsClosedSwitch).Click -= AvvikAddFragment_Click;
             ownerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayoutAvvikIsClosedSwitch).Click += AvvikAddFragment_Click;
 
             var staggeredLayoutManager = new CustomStaggeredGridLayoutManager(2, 1);
@@ -431,9 +440,14 @@ namespace SysaVia.Droid.Fragments
         {
             cardProject.Click += SelectProjectClick;
 
+            // The photo buttons belong to the activity, so a rebuilt view must not subscribe again.
+            ownerActivity.FindViewById<AppCompatImageView>(Resource.Id.imageViewAvvikAdd_Camera).Click -= Camera_Click;
             ownerActivity.FindViewById<AppCompatImageView>(Resource.Id.imageViewAvvikAdd_Camera).Click += Camera_Click;
+            ownerActivity.FindViewById<AppCompatImageView>(Resource.Id.imageViewAvvikAdd_Gallery).Click -= Gallery_Click;
             ownerActivity.FindViewById<AppCompatImageView>(Resource.Id.imageViewAvvikAdd_Gallery).Click += Gallery_Click;
+            ownerActivity.FindViewById<RelativeLayout>(Resource.Id.relativelayoutAnmarkningAdd_text_Camera).Click -= Camera_Click;
             ownerActivity.FindViewById<RelativeLayout>(Resource.Id.relativelayoutAnmarkningAdd_text_Camera).Click += Camera_Click;
+            ownerActivity.FindViewById<RelativeLayout>(Resource.Id.relativelayoutAnmarkningAdd_text_Gallery).Click -= Gallery_Click;
             ownerActivity.FindViewById<RelativeLayout>(Resource.Id.relativelayoutAnmarkningAdd_text_Gallery).Click += Gallery_Click;
         }
 
@@ -471,9 +485,11 @@ namespace SysaVia.Droid.Fragments
             // The cursor is put at the end of the restored title.
             avvikTitle.SetSelection(avvikTitle.Text.Length);
 
-            // Setting Checked raises CheckedChange. A closed report therefore gets DateClosed set
-            // to the current time whenever the view is filled.
+            // Setting Checked raises CheckedChange, so the handler is detached while the stored
+            // state is shown; otherwise a closed report would get DateClosed set to now.
+            switchClosed.CheckedChange -= SwitchClosed_CheckedChange;
             switchClosed.Checked = avvik.IsClosed;
+            switchClosed.CheckedChange += SwitchClosed_CheckedChange;
         }
 
         public void SelectProjectClick(object sender, EventArgs e)
@@ -528,9 +544,10 @@ namespace SysaVia.Droid.Fragments
 
                 count++;
             }
-            // When tempProjectId matches no synced project, the first project is used and also
-            // becomes the standard project. Callers must only call this with a non-empty projects
-            // list, because projects[0] is read.
+            // When tempProjectId matches no synced project, the first project is used: it becomes
+            // the report's project and the standard project. Callers must only call this with a
+            // non-empty projects list, because projects[0] is read.
+            settings.tempProjectId = projects[0].LocalProjectId;
             settings.standardProjectId = projects[0].LocalProjectId;
             return 0;
         }

@@ -581,15 +581,17 @@ namespace SysaVia.Droid.Fragments
         }
 
         /// <summary>
-        /// Runs on every dismissal, including after the Undo action, so the temp copy and the
-        /// report's images are dropped whether or not the user undid; Undo must have restored the
-        /// report before this fires.
+        /// Runs on every dismissal, including after the Undo action, so the report's images are
+        /// dropped whether or not the user undid; Undo must have restored the report (and moved its
+        /// images to the new row) before this fires. The temp copy is dropped only while it is this
+        /// report's: a later deletion's snackbar dismisses this one after storing its own copy.
         /// </summary>
         public override void OnDismissed(Snackbar transientBottomBar, int @event)
         {
             base.OnDismissed(transientBottomBar, @event);
 
-            AvvikData.DeleteTempAvvik();
+            if (DbContext.connection.Table<TempAvvik>().Count(t => t.Id == AvvikID) > 0)
+                AvvikData.DeleteTempAvvik();
             AvvikImageData.DeleteImages(AvvikID);
         }        
     }
