@@ -135,6 +135,10 @@ namespace SysaVia.Droid.Fragments
 
                 Common.Update<Settings>(settings);
 
+                // The fields are refilled from note below, so what the user has typed while the
+                // sync ran is kept in note first.
+                note.Title = noteTitle.Text;
+                note.Notes = noteNotes.Text;
                 PopulateViewWithStandardValues();
                 progress_projects.Visibility = ViewStates.Gone;
             });
@@ -500,8 +504,8 @@ namespace SysaVia.Droid.Fragments
 
         /// <summary>
         /// Returns the position of settings.tempProjectId in projects, or 0 when it is not found,
-        /// and then also makes the first project the standard one. Callers only use this when
-        /// projects is non-empty, since projects[0] would fail on an empty list.
+        /// and then also makes the first project the note's and the standard one. Callers only use
+        /// this when projects is non-empty, since projects[0] would fail on an empty list.
         /// </summary>
         private int FindProjectIndex()
         {
@@ -514,6 +518,7 @@ namespace SysaVia.Droid.Fragments
                 }
                 index++;
             }
+            settings.tempProjectId = projects[0].LocalProjectId;
             settings.standardProjectId = projects[0].LocalProjectId;
             return 0;
         }
