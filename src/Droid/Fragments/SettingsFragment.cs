@@ -104,12 +104,13 @@ namespace SysaVia.Droid.Fragments
         {
             if (sync)
             {
-                Activity.RunOnUiThread(() =>
+                ownerActivity.RunOnUiThread(() =>
                 {
                     progress_activities.Visibility = ViewStates.Visible;
                 });
                 // Callbacks may arrive off the UI thread, so view changes are posted with
-                // RunOnUiThread, while the sync itself is started from this thread.
+                // RunOnUiThread, while the sync itself is started from this thread. They go
+                // through ownerActivity, which stays set when the user has left the screen.
                 PerformSyncActivities();
             }
             else
@@ -129,7 +130,7 @@ namespace SysaVia.Droid.Fragments
 
         void DoneSyncActivities()
         {
-            Activity.RunOnUiThread(() =>
+            ownerActivity.RunOnUiThread(() =>
             {
                 progress_activities.Visibility = ViewStates.Gone;
                 // Lists are reloaded before the standard values are re-evaluated.
@@ -148,7 +149,7 @@ namespace SysaVia.Droid.Fragments
         {
             if (sync)
             {
-                Activity.RunOnUiThread(() =>
+                ownerActivity.RunOnUiThread(() =>
                 {
                     progress_timetypes.Visibility = ViewStates.Visible;
                 });
@@ -165,7 +166,7 @@ namespace SysaVia.Droid.Fragments
 
         void DoneSyncTimeTypes()
         {
-            Activity.RunOnUiThread(() =>
+            ownerActivity.RunOnUiThread(() =>
             {
                 progress_timetypes.Visibility = ViewStates.Gone;
                 PopulateLists();
@@ -340,9 +341,8 @@ namespace SysaVia.Droid.Fragments
                 if (activityCheckIsSynced == null || activityCheckIsSynced.IsSynced == false)
                 {
                     activityNameTextView.Text = activities[0].Name;
-                    // Unlike the other fallback branches, this replacement ID is only written to
-                    // settings and not persisted via Common.Update.
                     settings.standardActivityID = activities[0].LocalActivityId;
+                    Common.Update(settings);
                 }
                 else 
                 {
