@@ -89,8 +89,7 @@ namespace SysaVia.Droid.Fragments
             fabLayout0.Click += Fab0_Click;
 
             this.fabBGLayout = ((Activity)OwnerActivity).FindViewById<View>(Resource.Id.fabBGLayout);
-            // Tapping the dimmed background closes an open FAB menu. This handler is not detached
-            // in OnDestroy.
+            // Tapping the dimmed background closes an open FAB menu.
             fabBGLayout.Click += FabBGLayout_Click;
 
             var mRecyclerView = view.FindViewById<RecyclerView>(Resource.Id.recyclerView1);
@@ -189,6 +188,7 @@ namespace SysaVia.Droid.Fragments
             fabLayout2.Click -= Fab2_Click;
             fabLayout3.Click -= Fab3_Click;
             fabLayout0.Click -= Fab0_Click;
+            fabBGLayout.Click -= FabBGLayout_Click;
 
             MainMenuAdapter.ItemClick -= MAdapter_ItemClick;
             base.OnDestroy();

@@ -185,11 +185,11 @@ namespace SysaVia.Droid.Fragments
         /// </summary>
         void RotateImage()
         {
-            Bitmap bmp = BitmapFactory.DecodeByteArray(originalImage, 0, originalImage.Length);
+            Bitmap source = BitmapFactory.DecodeByteArray(originalImage, 0, originalImage.Length);
 
             Matrix matrix = new Matrix();
             matrix.SetRotate(rotation);
-            bmp = Bitmap.CreateBitmap(bmp, 0, 0, bmp.Width, bmp.Height, matrix, true);
+            Bitmap bmp = Bitmap.CreateBitmap(source, 0, 0, source.Width, source.Height, matrix, true);
 
             imageview.SetImageBitmap(bmp);
 
@@ -201,6 +201,7 @@ namespace SysaVia.Droid.Fragments
 
             stream.Flush();
             bmp.Dispose();
+            source.Dispose();
         }
 
         void DeleteImagesDialog()
