@@ -1,5 +1,8 @@
+using System.Text.RegularExpressions;
+using Android.Support.V7.Widget;
 using SkiaSharp;
 using SysaVia.Data;
+using SysaVia.Droid;
 using SysaVia.Model;
 
 namespace SysaVia.Tests
@@ -130,6 +133,69 @@ namespace SysaVia.Tests
             Assert.DoesNotContain("MainMenuProgressBar", Screen);
             Assert.DoesNotContain("MainMenuNonSyncedItems", Screen);
             Assert.DoesNotContain("imageCounter TextView", Screen);
+        }
+
+        [Fact]
+        public void TypedWhileProjectsSync_IsKept_AndReportGetsTheShownProjectWhenItsOwnIsGone()
+        {
+            OpenDeviations();
+            Run("tap fab", "wait", "tap linearLayoutAddAvvikProject", KontorbyggSentrum, "type edittextAddAvvikFragmentTitle Løs stige",
+                "menu menu_avvik_save", "wait", "dialog Ok");
+            int kontorbygg = ProjectId("Kontorbygg Sentrum");
+            lock (Store)
+            {
+                Store.Projects.RemoveAll(p => p.Name == "Kontorbygg Sentrum");
+                Store.Projects.ForEach(p => p.LastModifiedAuto = Store.Next());
+            }
+
+            // The new report starts from the standard project, which the sync finds gone.
+            WhileServerIsSlow("tap fab", "type edittextAddAvvikFragmentTitle Hull i gulv");
+            Assert.Contains("edittextAddAvvikFragmentTitle EditText \"Hull i gulv\"", Screen);
+            Assert.Contains("textviewAddAvvikProjectValue TextView \"Skolebygg Nord\"", Screen);
+            Run("menu menu_avvik_save", "wait");
+
+            Assert.Equal(ProjectId("Skolebygg Nord"), Stored("Hull i gulv").LocalProjectID);
+            Assert.Equal(kontorbygg, Stored("Løs stige").LocalProjectID);
+        }
+
+        [Fact]
+        public void ClosedReport_KeepsItsCloseDate_WhenEditedAndSaved()
+        {
+            OpenDeviations();
+            Run("tap fab", "wait", "type edittextAddAvvikFragmentTitle Løs stige", "tap linearLayoutAvvikIsClosedSwitch",
+                "menu menu_avvik_save", "wait", "dialog Ok");
+            DateTime? closed = Stored("Løs stige").DateClosed;
+            Assert.NotNull(closed);
+
+            Run("tap label1", "wait");
+            Assert.Contains("switchAvvikAddIsClosed SwitchCompat [x]", Screen);
+            Run("type edittextAddAvvikFragmentDescription Mangler fot", "menu menu_avvik_save", "wait");
+
+            var ladder = Stored("Løs stige");
+            Assert.Equal(("Mangler fot", true, closed), (ladder.Description, ladder.IsClosed, ladder.DateClosed));
+        }
+
+        [Fact]
+        public void TwoReportsSwipedAwayAtOnce_UndoBringsBackTheSecond()
+        {
+            OpenDeviations();
+            Run("tap fab", "wait", "type edittextAddAvvikFragmentTitle Stige", "menu menu_avvik_save", "wait", "dialog Ok",
+                "tap fab", "wait", "type edittextAddAvvikFragmentTitle Maling", "menu menu_avvik_save", "wait");
+            string second = Regex.Match(Screen, "label2#1 TextView \"(\\w+) ").Groups[1].Value;
+
+            // Both swipes fall within the first snackbar's time on screen.
+            Android.App.Host.Invoke(() =>
+            {
+                var list = Android.App.Host.Top.FindViewById<RecyclerView>(Resource.Id.mRecyclerView);
+                Assert.True(list.Swipe(0, true));
+                Assert.True(list.Swipe(0, true));
+            }, TimeSpan.FromSeconds(30));
+            Run("wait");
+            Assert.Empty(DbContext.connection.Table<Avvik>().ToList());
+
+            Run("snack", "wait");
+            Assert.Contains($"label2 TextView \"{second} (Skolebygg Nord)\"", Screen);
+            Assert.Equal(second, Assert.Single(DbContext.connection.Table<Avvik>().ToList()).Title);
         }
     }
 }

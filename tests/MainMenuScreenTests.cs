@@ -1,5 +1,7 @@
+extern alias server;
 using SysaVia.Data;
 using SysaVia.Model;
+using ServerActivity = server::SysaVia.Model.Activities;
 
 namespace SysaVia.Tests
 {
@@ -81,6 +83,19 @@ namespace SysaVia.Tests
         }
 
         [Fact]
+        public void Settings_LeftWhileActivitiesSync_TheSyncStillEnds()
+        {
+            LogInOnPhone();
+            lock (Store)
+                Store.Activities.Add(new ServerActivity { ServerCompanyId = 1, LocalActivityId = 90, Name = "Sveising", LastModifiedAuto = Store.Next() });
+
+            WhileServerIsSlow("menu nav_settings", "back");
+
+            Assert.Contains("fragments: MainMenuFragment", Screen);
+            Assert.Contains("Sveising", ActivityData.GetSyncedActivities().Select(a => a.Name));
+        }
+
+        [Fact]
         public void Settings_DeleteLocalData_AfterConfirming_EmptiesTablesAndShowsLogin()
         {
             LogInOnPhone();
@@ -111,9 +126,12 @@ namespace SysaVia.Tests
             Assert.Contains("dialog: Kontakt support", Screen);
             Run("dialog OK");
             Assert.Contains("sent out: intent: android.intent.action.SEND type application/octet-stream android.intent.extra.EMAIL=support@vendor.example", Screen);
-            Assert.Contains("android.intent.extra.STREAM=content://no.qualeria.sysavia.fileprovider/pictures/SysaVia/sikkerhetskopi.db3", Screen);
+            Assert.Contains("android.intent.extra.STREAM=content://no.qualeria.sysavia.fileprovider/app_pictures/sikkerhetskopi.db3", Screen);
 
-            string copy = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "sdcard", "Pictures", "SysaVia", "sikkerhetskopi.db3");
+            // The copy lies in the app's own folder, not in the shared Pictures folder other apps read.
+            string sdcard = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "sdcard");
+            Assert.False(File.Exists(Path.Combine(sdcard, "Pictures", "SysaVia", "sikkerhetskopi.db3")));
+            string copy = Path.Combine(sdcard, "Android", "data", "no.qualeria.sysavia", "files", "Pictures", "sikkerhetskopi.db3");
             using var db = new SQLite.SQLiteConnection(copy);
             Assert.Equal(101, db.Table<Users>().Single().ServerUserId);
         }

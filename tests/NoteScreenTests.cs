@@ -155,5 +155,26 @@ namespace SysaVia.Tests
             Assert.DoesNotContain("MainMenuNonSyncedItems", Screen);
             Assert.DoesNotContain("MainMenuProgressBar", Screen);
         }
+
+        [Fact]
+        public void TypedWhileProjectsSync_IsKept_AndNoteGetsTheShownProjectWhenTheStandardIsGone()
+        {
+            OpenNotes();
+            Run("tap fab", "wait", "tap cardProjectAdd", "dialog 1", "type text_noteTitle Befaring", "menu save_note", "dialog Ok");
+            lock (Store)
+            {
+                Store.Projects.RemoveAll(p => p.Name == "Kontorbygg Sentrum");
+                Store.Projects.ForEach(p => p.LastModifiedAuto = Store.Next());
+            }
+
+            WhileServerIsSlow("tap fab", "type text_noteTitle Sprekk i mur");
+            Assert.Contains("text_noteTitle EditText \"Sprekk i mur\"", Screen);
+            Assert.Contains("text_projectName TextView \"Skolebygg Nord\"", Screen);
+            Run("menu save_note", "wait");
+
+            int skolebygg = ProjectData.GetSyncedProjects().Single(p => p.Name == "Skolebygg Nord").LocalProjectId;
+            Assert.Equal(skolebygg, NoteData.GetNonSyncedNotes().Single(n => n.Title == "Sprekk i mur").LocalProjectId);
+            Assert.Equal(skolebygg, SettingsData.GetSettings().standardProjectId);
+        }
     }
 }

@@ -65,6 +65,29 @@ namespace SysaVia.Tests
             }
         }
 
+        /// <summary>Runs device commands while the server holds back its answers (a slow network: the app's syncs are
+        /// still running), then lets the answers through and waits until the app is done.</summary>
+        protected string WhileServerIsSlow(params string[] commands)
+        {
+            Phone.Timeout = TimeSpan.FromSeconds(1);
+            Monitor.Enter(Store);
+            try
+            {
+                foreach (var command in commands)
+                {
+                    Screen = Phone.Run(command);
+                    Assert.DoesNotContain("error:", Screen);
+                    Assert.DoesNotContain("CRASH", Screen);
+                }
+            }
+            finally
+            {
+                Monitor.Exit(Store);
+                Phone.Timeout = TimeSpan.FromSeconds(30);
+            }
+            return Run("wait");
+        }
+
         /// <summary>Starts the app and logs in through the login screen.</summary>
         protected string LogInOnPhone(string username = "ola", string password = "ola123") =>
             Run("launch", $"type loginUsername {username}", $"type loginPassword {password}", "tap loginButton", "wait");
