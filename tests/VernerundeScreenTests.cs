@@ -134,5 +134,26 @@ namespace SysaVia.Tests
             Assert.Equal(new[] { "11 -", "12 -", "21 -", "22 -" }, StoredPoints());
             Assert.Equal(1, VernerundeData.GetNonSyncedVernerunderCount());
         }
+
+        [Fact]
+        public void SwipeTwoRounds_UndoTheSecond_DeletesOnlyTheFirst()
+        {
+            RegisterRoundFromList();
+            Run("tap fab", "wait", "dialog Ok", "wait", "type vernerunde_register_page1_number 9",
+                "menu menu_vernerunde_register_save", "wait");
+            var first = DbContext.connection.Table<Vernerunde>().First(v => v.Number == "7").VernerundeId;
+
+            // Both swipes while the first undo snackbar is still shown (a device command lets it time out first).
+            Android.App.Host.Invoke(() =>
+            {
+                var list = Android.App.Host.Top.FindViewById<Android.Support.V7.Widget.RecyclerView>(SysaVia.Droid.Resource.Id.vernerundeList);
+                Assert.True(list.Swipe(0, true) && list.Swipe(0, true));
+            }, TimeSpan.FromSeconds(10));
+            Run("snack", "wait");
+
+            Assert.Contains("caption2 TextView \"9 (", Screen);
+            Assert.Equal(new[] { "9" }, DbContext.connection.Table<Vernerunde>().ToList().Select(v => v.Number));
+            Assert.Empty(DbContext.connection.Table<VernerundePunkter>().ToList().Where(p => p.VernerundeId == first));
+        }
     }
 }

@@ -30,7 +30,6 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         FloatingActionButton fab;
         VernerundeListAdapter vernerundeListAdapter;
         LinearLayout rootView;
-        SnackbarVernerundeListCallback undoSnackbarCallbar;
         readonly Timer timer = new Timer(1000);
         /// <summary>
         /// Static so the chosen period and template survive the fragment being recreated; both are
@@ -64,14 +63,6 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             // DoneSyncingVernerunder.
             PerformSyncVernerunde();
             return view;
-        }
-
-        public override void OnViewCreated(View view, Bundle savedInstanceState)
-        {
-            base.OnViewCreated(view, savedInstanceState);
-            // One callback instance is shared by every undo snackbar; its Id is overwritten on
-            // each delete.
-            undoSnackbarCallbar = new SnackbarVernerundeListCallback(this);
         }
 
         void PerformSyncVernerunde()
@@ -430,22 +421,22 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             // A duration of 0 is Snackbar.LengthIndefinite, so the undo stays until the user acts
             // or another snackbar replaces it.
             Snackbar snackbar = Snackbar.Make(rootView, Resource.String.Vernerunde_deleted, 0);
+            // Each snackbar gets its own callback with its own id, so a new delete before the
+            // previous snackbar closes still deletes the previous round when that one closes.
+            var callback = new SnackbarVernerundeListCallback(this) { Id = vernerunde.Id };
             snackbar.SetAction(Resource.String.Undo, (v) =>
                 {
-                    UndoClick(vernerunde, snackbar);
+                    UndoClick(vernerunde, snackbar, callback);
                 });
-            // Only the latest deleted id is kept, so a new delete before the previous snackbar
-            // closes overwrites the pending id.
-            undoSnackbarCallbar.Id = vernerunde.Id;
-            snackbar.AddCallback(undoSnackbarCallbar);
+            snackbar.AddCallback(callback);
             snackbar.Show();
         }
 
-        void UndoClick(VernerundeCombined vernerunde, Snackbar snackbar)
+        void UndoClick(VernerundeCombined vernerunde, Snackbar snackbar, SnackbarVernerundeListCallback callback)
         {
             // The callback is removed first so dismissing the snackbar after undo does not delete
             // the stored round.
-            snackbar.RemoveCallback(undoSnackbarCallbar);
+            snackbar.RemoveCallback(callback);
             vernerundeListAdapter.InsertItem(vernerunde);
             UpdateCanSync();
             ownerActivity.UpdateUploadCounter(true);
