@@ -510,9 +510,10 @@ namespace SysaVia.Droid.Activities.MainMenu
             i.PutExtra("UploadCode", uploadCode);
             StartService(i);
 
-            // NotesInSync rows are cleared right after the service is started, whether or not the
-            // service has finished sending them.
-            DbContext.connection.DeleteAll<NotesInSync>();
+            // The service clears the NotesInSync rows once it has sent the notes, so they are
+            // cleared here only for an upload without notes.
+            if (uploadCode != UploadCode.All && uploadCode != UploadCode.Notes)
+                DbContext.connection.DeleteAll<NotesInSync>();
         }
         private void PrepareForUpload(int uploadCode)
         {
