@@ -155,5 +155,38 @@ namespace SysaVia.Tests
             Assert.Equal(new[] { "9" }, DbContext.connection.Table<Vernerunde>().ToList().Select(v => v.Number));
             Assert.Empty(DbContext.connection.Table<VernerundePunkter>().ToList().Where(p => p.VernerundeId == first));
         }
+
+        /// <summary>Removes the second template ("Vernerunde verksted") on the server.</summary>
+        void RemoveSecondTemplate()
+        {
+            lock (Store)
+                Store.Vernerundemaler.RemoveAll(m => m.ServerVernerundemalId == 2);
+        }
+
+        [Fact]
+        public void MainMenuStart_AfterTheChosenTemplateIsGone_OkStartsTheFirst()
+        {
+            LogInOnPhone();
+            Run("menu nav_vernerunde_start", "wait", "dialog 1", "dialog Ok", "wait", "back", "dialog Forkast", "wait");
+            RemoveSecondTemplate();
+
+            var screen = Run("menu nav_vernerunde_start", "wait", "dialog Ok", "wait");
+
+            Assert.StartsWith("== VernerundeRegisterActivity", screen);
+            Assert.Contains("Orden og renhold", Run("page vernerunde_register_viewpager 1"));
+        }
+
+        [Fact]
+        public void ListFab_AfterTheChosenTemplateIsGone_OkStartsTheFirst()
+        {
+            LogInOnPhone();
+            Run("menu nav_vernerunder", "wait", "tap fab", "wait", "dialog 1", "dialog Ok", "wait", "back", "dialog Forkast", "wait");
+            RemoveSecondTemplate();
+
+            var screen = Run("tap fab", "wait", "dialog Ok", "wait");
+
+            Assert.StartsWith("== VernerundeRegisterActivity", screen);
+            Assert.Contains("Orden og renhold", Run("page vernerunde_register_viewpager 1"));
+        }
     }
 }

@@ -674,8 +674,10 @@ namespace SysaVia.Droid.Activities.MainMenu
                 {
                     // Choose which marl:
                     AlertDialog.Builder alert = new AlertDialog.Builder(this, Resource.Style.alertDialogTheme);
-                    // The selected position is kept across dialogs and is not bounds-checked. If
-                    // the list shrinks below the previous choice, pressing Ok indexes past Item2.
+                    // The selected position is kept across dialogs; if the list has shrunk below
+                    // the previous choice, the first template is preselected again.
+                    if (selectedVernerundemalPosition >= easyMode.Item1.Count)
+                        selectedVernerundemalPosition = 0;
                     alert.SetSingleChoiceItems(easyMode.Item1.ToArray(), selectedVernerundemalPosition, (sender, e) =>
                     {
                         selectedVernerundemalPosition = e.Which;

@@ -191,7 +191,10 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                 {
                     AlertDialog.Builder builder = new AlertDialog.Builder(Activity, Resource.Style.AlertDialogStyle);
                     // Item1 holds the names shown and Item2 the ids at the same indexes; the
-                    // stored selection is reused as the preselected row.
+                    // stored selection is reused as the preselected row, or the first row if the
+                    // list has shrunk below it.
+                    if (selectedVernerundemalPosition >= maler.Item1.Count)
+                        selectedVernerundemalPosition = 0;
                     builder.SetSingleChoiceItems(maler.Item1.ToArray(), selectedVernerundemalPosition, (sender, e) =>
                     {
                         selectedVernerundemalPosition = e.Which;
@@ -203,8 +206,6 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                     });
                     builder.SetPositiveButton("Ok", (sender, e) =>
                     {
-                        // The saved index may be out of range if the template list has shrunk
-                        // since it was last chosen.
                         StartActivityRegisterVernerundeNew(maler.Item2[selectedVernerundemalPosition]);
                         ((AlertDialog)sender).Dismiss();
                     });
