@@ -194,7 +194,12 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                 var index = vernerunder.FindIndex(x => x.Id == id);
                 // An id not in the list gives -1, and RemoveAt throws ArgumentOutOfRangeException.
                 vernerunder.RemoveAt(index);
-                NotifyItemRemoved(index);
+                // Removing the last item brings back the placeholder row, so the count stays one
+                // and a full refresh is needed rather than a remove.
+                if (vernerunder.Count == 0)
+                    NotifyDataSetChanged();
+                else
+                    NotifyItemRemoved(index);
             }
         }
 
