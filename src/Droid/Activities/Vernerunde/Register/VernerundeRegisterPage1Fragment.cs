@@ -169,13 +169,14 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 
         /// <summary>
         /// Called by SyncHelper, possibly off the UI thread, so view changes go through
-        /// RunOnUiThread.
+        /// RunOnUiThread; once the page is left (Activity is null) they are skipped, but the
+        /// projects are still synced.
         /// </summary>
         private void DoneCheckingProjects(bool sync)
         {
             if (sync == true)
             {
-                Activity.RunOnUiThread(() =>
+                Activity?.RunOnUiThread(() =>
                 {
                     projectProgress.Visibility = ViewStates.Visible;
                 });
@@ -192,11 +193,11 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 
         /// <summary>
         /// The refreshed list is shown on the UI thread, and hiding the progress bar there keeps it
-        /// in step with the new names.
+        /// in step with the new names; nothing is shown once the page is left.
         /// </summary>
         private void DoneSyncProjects()
         {
-            Activity.RunOnUiThread(() =>
+            Activity?.RunOnUiThread(() =>
             {
                 projectProgress.Visibility = ViewStates.Gone;
                 PopulateProjects();
