@@ -188,5 +188,48 @@ namespace SysaVia.Tests
             Assert.StartsWith("== VernerundeRegisterActivity", screen);
             Assert.Contains("Orden og renhold", Run("page vernerunde_register_viewpager 1"));
         }
+
+        [Fact]
+        public void LeavingANewRoundWhileProjectsAreChecked_StillStoresTheServersChangedProject()
+        {
+            LogInOnPhone();
+            Run("menu nav_vernerunder", "wait", "tap fab", "wait");
+            lock (Store)
+            {
+                var project = Store.Projects.Single(p => p.Name == "Skolebygg Nord");
+                (project.Name, project.LastModifiedAuto) = ("Skolebygg Nord II", Store.Next());
+            }
+
+            // The server is held busy, so the first page's project check answers only after the round is left.
+            Phone.Timeout = TimeSpan.FromSeconds(1);
+            lock (Store)
+            {
+                Phone.Run("dialog Ok");
+                Assert.Contains("fragments: VernerundeListFragment", Phone.Run("back") + Phone.Run("dialog Forkast"));
+            }
+            Phone.Timeout = TimeSpan.FromSeconds(30);
+            Run("wait");
+
+            Assert.Contains("Skolebygg Nord II", ProjectData.GetSyncedProjects().Select(p => p.Name));
+        }
+
+        [Fact]
+        public void LeavingTheListWhileTemplatesSync_LeavesTheAddButtonWorking()
+        {
+            LogInOnPhone();
+            Run("menu nav_vernerunder", "wait");
+
+            // The server is held busy, so the template sync started by the add button ends after the list is left.
+            Phone.Timeout = TimeSpan.FromSeconds(1);
+            lock (Store)
+            {
+                Phone.Run("tap fab");
+                Assert.Contains("fragments: MainMenuFragment", Phone.Run("back"));
+            }
+            Phone.Timeout = TimeSpan.FromSeconds(30);
+            Run("wait", "menu nav_avvik", "wait", "tap fab", "wait");
+
+            Assert.StartsWith("== AvvikAddActivity", Screen);
+        }
     }
 }

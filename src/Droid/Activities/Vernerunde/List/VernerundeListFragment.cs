@@ -89,7 +89,8 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                 syncHelper.SyncVernerundemaler(false);
             }
 
-            Activity.RunOnUiThread(() =>
+            // Once the fragment is left (Activity is null) there is no list to add to.
+            Activity?.RunOnUiThread(() =>
             {
                 // The progress bar stays visible while an upload is running, because the upload
                 // timer hides it when the upload ends.
@@ -153,8 +154,8 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             NetworkState status = new NetworkState();
             if (status.IsOnline(ownerActivity, "connectivity"))
             {
-                // The button stays disabled until DoneSyncMaler runs, so repeated taps cannot
-                // start parallel template syncs.
+                // The button stays disabled until DoneSyncMaler runs or the list is left, so
+                // repeated taps cannot start parallel template syncs.
                 fab.Enabled = false;
                 ownerActivity.SetProgressbarVisibility(ViewStates.Visible);
                 var syncHelper = new SyncHelper();
@@ -181,8 +182,9 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
 
         void DoneSyncMaler()
         {
-            // Runs on the UI thread because DoneSyncMaler can be called from the sync callback.
-            Activity.RunOnUiThread(() =>
+            // Runs on the UI thread because DoneSyncMaler can be called from the sync callback;
+            // once the list is left (Activity is null) there is no dialog to show.
+            Activity?.RunOnUiThread(() =>
             {
                 fab.Enabled = true;
                 var maler = VernerundemalData.GetMalerList();
@@ -380,6 +382,9 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                 timer.Dispose();
             }
             fab.Click -= Fab_Click;
+            // The button is shared with the other screens; a template sync still running must
+            // not leave it disabled.
+            fab.Enabled = true;
             periodSelection.ItemSelected -= PeriodSelection_ItemSelected;
             vernerundeListAdapter.ItemClick -= HlAdapter_ItemClick;
         }
