@@ -73,7 +73,12 @@ namespace SysaVia.Droid.Activities.Avvik
             AvvikAddFragment.avvik = avvik;
             AvvikAddFragment.editAvvik = editAvvik;
 
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.avvikAddFragmentFrame, avvikAddFragment).Commit();
+            // A recreated activity gets its fragment back from the saved state; that one is used
+            // rather than adding a second.
+            if (savedInstanceState == null)
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.avvikAddFragmentFrame, avvikAddFragment).Commit();
+            else
+                avvikAddFragment = (AvvikAddFragment)SupportFragmentManager.FindFragmentById(Resource.Id.avvikAddFragmentFrame);
             // Without the "c" extra this defaults to false; OkClick passes the value back in the
             // result so the caller can decide whether to close.
             closeAfterFinished = Intent.GetBooleanExtra("c", false);

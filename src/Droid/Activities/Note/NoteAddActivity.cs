@@ -69,7 +69,12 @@ namespace SysaVia.Droid.Activities.Note
             NoteAddFragment.note = Note;
             NoteAddFragment.editNote = editNote;
 
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.noteAddFragment, noteAddFragment).Commit();
+            // A recreated activity gets its fragment back from the saved state; that one is used
+            // rather than adding a second.
+            if (savedInstanceState == null)
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.noteAddFragment, noteAddFragment).Commit();
+            else
+                noteAddFragment = (NoteAddFragment)SupportFragmentManager.FindFragmentById(Resource.Id.noteAddFragment);
 
             parentView = FindViewById<RelativeLayout>(Resource.Id.parentView);
 

@@ -58,7 +58,12 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
             // The pages read the list while they are created, so it is built before they are added.
             InitList();
 
-            SupportFragmentManager.BeginTransaction().Add(Resource.Id.vernerunde_register_frame, viewPagerFragment).Commit();
+            // A recreated activity gets its fragment back from the saved state; that one is used
+            // rather than adding a second.
+            if (savedInstanceState == null)
+                SupportFragmentManager.BeginTransaction().Add(Resource.Id.vernerunde_register_frame, viewPagerFragment).Commit();
+            else
+                viewPagerFragment = (VernerundeRegisterViewPagerFragment)SupportFragmentManager.FindFragmentById(Resource.Id.vernerunde_register_frame);
             Window.SetSoftInputMode(SoftInput.StateAlwaysHidden);
         }
 

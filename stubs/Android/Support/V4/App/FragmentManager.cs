@@ -33,6 +33,12 @@ namespace Android.Support.V4.App
             return Added.LastOrDefault(f => f.Tag == tag) ?? active.LastOrDefault(f => f.Tag == tag);
         }
 
+        /// <summary>The fragment added to the container view with this id.</summary>
+        public Fragment FindFragmentById(int id)
+        {
+            return Added.LastOrDefault(f => f.ContainerId == id) ?? active.LastOrDefault(f => f.ContainerId == id);
+        }
+
         public void PopBackStack()
         {
             Android.App.Host.Post(() => PopNow());
