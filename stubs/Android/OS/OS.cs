@@ -23,9 +23,14 @@ namespace Android.OS
         P = 28
     }
 
-    /// <summary>Saved state; never any here (every activity starts fresh).</summary>
+    /// <summary>Saved state (never any here: every activity starts fresh) and fragment arguments.</summary>
     public class Bundle : Java.Lang.Object
     {
+        readonly System.Collections.Generic.Dictionary<string, int> ints = new System.Collections.Generic.Dictionary<string, int>();
+
+        public void PutInt(string key, int value) => ints[key] = value;
+
+        public int GetInt(string key) => ints.TryGetValue(key, out int value) ? value : 0;
     }
 
     public class Environment : Java.Lang.Object

@@ -16,16 +16,28 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 		public Int32 position;
 
 		/// <summary>
+		/// Used by the system when it recreates the fragment; the position then comes from the
+		/// arguments.
+		/// </summary>
+		public VernerundeRegisterPage3Fragment()
+		{
+		}
+
+		/// <summary>
 		/// The position is the category's index in VernerundeRegisterActivity.list and must be in
-		/// range when the view is created.
+		/// range when the view is created. It is kept in the arguments, which a recreated
+		/// fragment gets back.
 		/// </summary>
 		public VernerundeRegisterPage3Fragment(Int32 _position)
 		{
 			position = _position;
+			Arguments = new Bundle();
+			Arguments.PutInt("position", _position);
 		}
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
 		{
+			position = Arguments.GetInt("position");
 			View view = inflater.Inflate(Resource.Layout.vernerunde_register_page_3_fragment, container, false);
 
 			numberView = view.FindViewById<AppCompatTextView>(Resource.Id.register_page_3_fragment_counter);

@@ -21,6 +21,9 @@ namespace Android.Support.V4.App
 
         public FragmentActivity Activity { get; internal set; }
 
+        /// <summary>The arguments given by whoever made the fragment.</summary>
+        public Bundle Arguments { get; set; }
+
         public Context Context => Activity;
 
         public Resources Resources => Host.Resources;
