@@ -40,8 +40,10 @@ namespace SysaVia.Droid.Activities.MainMenu
 
             var item = holder as MainMenuItem;
             // Views are recycled, so visibility is reset to Visible first; otherwise a badge
-            // hidden while its count was zero would stay hidden after the count rises.
+            // hidden while its count was zero would stay hidden after the count rises, or a
+            // divider hidden on the sync row would stay hidden on another row.
             item.Counter.Visibility = ViewStates.Visible;
+            item.Divider.Visibility = ViewStates.Visible;
             switch(position)
             {
                 case 0:
@@ -123,8 +125,7 @@ namespace SysaVia.Droid.Activities.MainMenu
                     {
                         item.Image.SetImageResource(Resource.Drawable.cloud_sync_off);                
                     }
-                    // The sync row is always last, so its divider is hidden. No other row sets the
-                    // divider, so a recycled holder keeps whatever state it had before.
+                    // The sync row is always last, so its divider is hidden.
                     item.Divider.Visibility = ViewStates.Invisible;
                 break;
 
