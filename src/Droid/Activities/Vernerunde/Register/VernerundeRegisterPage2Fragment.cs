@@ -21,6 +21,13 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
         private VernerundeRegisterViewPagerFragment owner;
 
         /// <summary>
+        /// Used by the system when it recreates the fragment.
+        /// </summary>
+        public VernerundeRegisterPage2Fragment()
+        {
+        }
+
+        /// <summary>
         /// The owner is passed in through the constructor and kept in a field.
         /// </summary>
         public VernerundeRegisterPage2Fragment(VernerundeRegisterViewPagerFragment _owner) : base()
