@@ -134,5 +134,102 @@ namespace SysaVia.Tests
             Assert.Equal(new[] { "11 -", "12 -", "21 -", "22 -" }, StoredPoints());
             Assert.Equal(1, VernerundeData.GetNonSyncedVernerunderCount());
         }
+
+        [Fact]
+        public void SwipeTwoRounds_UndoTheSecond_DeletesOnlyTheFirst()
+        {
+            RegisterRoundFromList();
+            Run("tap fab", "wait", "dialog Ok", "wait", "type vernerunde_register_page1_number 9",
+                "menu menu_vernerunde_register_save", "wait");
+            var first = DbContext.connection.Table<Vernerunde>().First(v => v.Number == "7").VernerundeId;
+
+            // Both swipes while the first undo snackbar is still shown (a device command lets it time out first).
+            Android.App.Host.Invoke(() =>
+            {
+                var list = Android.App.Host.Top.FindViewById<Android.Support.V7.Widget.RecyclerView>(SysaVia.Droid.Resource.Id.vernerundeList);
+                Assert.True(list.Swipe(0, true) && list.Swipe(0, true));
+            }, TimeSpan.FromSeconds(10));
+            Run("snack", "wait");
+
+            Assert.Contains("caption2 TextView \"9 (", Screen);
+            Assert.Equal(new[] { "9" }, DbContext.connection.Table<Vernerunde>().ToList().Select(v => v.Number));
+            Assert.Empty(DbContext.connection.Table<VernerundePunkter>().ToList().Where(p => p.VernerundeId == first));
+        }
+
+        /// <summary>Removes the second template ("Vernerunde verksted") on the server.</summary>
+        void RemoveSecondTemplate()
+        {
+            lock (Store)
+                Store.Vernerundemaler.RemoveAll(m => m.ServerVernerundemalId == 2);
+        }
+
+        [Fact]
+        public void MainMenuStart_AfterTheChosenTemplateIsGone_OkStartsTheFirst()
+        {
+            LogInOnPhone();
+            Run("menu nav_vernerunde_start", "wait", "dialog 1", "dialog Ok", "wait", "back", "dialog Forkast", "wait");
+            RemoveSecondTemplate();
+
+            var screen = Run("menu nav_vernerunde_start", "wait", "dialog Ok", "wait");
+
+            Assert.StartsWith("== VernerundeRegisterActivity", screen);
+            Assert.Contains("Orden og renhold", Run("page vernerunde_register_viewpager 1"));
+        }
+
+        [Fact]
+        public void ListFab_AfterTheChosenTemplateIsGone_OkStartsTheFirst()
+        {
+            LogInOnPhone();
+            Run("menu nav_vernerunder", "wait", "tap fab", "wait", "dialog 1", "dialog Ok", "wait", "back", "dialog Forkast", "wait");
+            RemoveSecondTemplate();
+
+            var screen = Run("tap fab", "wait", "dialog Ok", "wait");
+
+            Assert.StartsWith("== VernerundeRegisterActivity", screen);
+            Assert.Contains("Orden og renhold", Run("page vernerunde_register_viewpager 1"));
+        }
+
+        [Fact]
+        public void LeavingANewRoundWhileProjectsAreChecked_StillStoresTheServersChangedProject()
+        {
+            LogInOnPhone();
+            Run("menu nav_vernerunder", "wait", "tap fab", "wait");
+            lock (Store)
+            {
+                var project = Store.Projects.Single(p => p.Name == "Skolebygg Nord");
+                (project.Name, project.LastModifiedAuto) = ("Skolebygg Nord II", Store.Next());
+            }
+
+            // The server is held busy, so the first page's project check answers only after the round is left.
+            Phone.Timeout = TimeSpan.FromSeconds(1);
+            lock (Store)
+            {
+                Phone.Run("dialog Ok");
+                Assert.Contains("fragments: VernerundeListFragment", Phone.Run("back") + Phone.Run("dialog Forkast"));
+            }
+            Phone.Timeout = TimeSpan.FromSeconds(30);
+            Run("wait");
+
+            Assert.Contains("Skolebygg Nord II", ProjectData.GetSyncedProjects().Select(p => p.Name));
+        }
+
+        [Fact]
+        public void LeavingTheListWhileTemplatesSync_LeavesTheAddButtonWorking()
+        {
+            LogInOnPhone();
+            Run("menu nav_vernerunder", "wait");
+
+            // The server is held busy, so the template sync started by the add button ends after the list is left.
+            Phone.Timeout = TimeSpan.FromSeconds(1);
+            lock (Store)
+            {
+                Phone.Run("tap fab");
+                Assert.Contains("fragments: MainMenuFragment", Phone.Run("back"));
+            }
+            Phone.Timeout = TimeSpan.FromSeconds(30);
+            Run("wait", "menu nav_avvik", "wait", "tap fab", "wait");
+
+            Assert.StartsWith("== AvvikAddActivity", Screen);
+        }
     }
 }

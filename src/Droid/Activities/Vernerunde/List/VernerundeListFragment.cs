@@ -30,7 +30,6 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         FloatingActionButton fab;
         VernerundeListAdapter vernerundeListAdapter;
         LinearLayout rootView;
-        SnackbarVernerundeListCallback undoSnackbarCallbar;
         readonly Timer timer = new Timer(1000);
         /// <summary>
         /// Static so the chosen period and template survive the fragment being recreated; both are
@@ -66,14 +65,6 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             return view;
         }
 
-        public override void OnViewCreated(View view, Bundle savedInstanceState)
-        {
-            base.OnViewCreated(view, savedInstanceState);
-            // One callback instance is shared by every undo snackbar; its Id is overwritten on
-            // each delete.
-            undoSnackbarCallbar = new SnackbarVernerundeListCallback(this);
-        }
-
         void PerformSyncVernerunde()
         {
             NetworkState status = new NetworkState();
@@ -98,7 +89,8 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                 syncHelper.SyncVernerundemaler(false);
             }
 
-            Activity.RunOnUiThread(() =>
+            // Once the fragment is left (Activity is null) there is no list to add to.
+            Activity?.RunOnUiThread(() =>
             {
                 // The progress bar stays visible while an upload is running, because the upload
                 // timer hides it when the upload ends.
@@ -162,8 +154,8 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             NetworkState status = new NetworkState();
             if (status.IsOnline(ownerActivity, "connectivity"))
             {
-                // The button stays disabled until DoneSyncMaler runs, so repeated taps cannot
-                // start parallel template syncs.
+                // The button stays disabled until DoneSyncMaler runs or the list is left, so
+                // repeated taps cannot start parallel template syncs.
                 fab.Enabled = false;
                 ownerActivity.SetProgressbarVisibility(ViewStates.Visible);
                 var syncHelper = new SyncHelper();
@@ -190,8 +182,9 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
 
         void DoneSyncMaler()
         {
-            // Runs on the UI thread because DoneSyncMaler can be called from the sync callback.
-            Activity.RunOnUiThread(() =>
+            // Runs on the UI thread because DoneSyncMaler can be called from the sync callback;
+            // once the list is left (Activity is null) there is no dialog to show.
+            Activity?.RunOnUiThread(() =>
             {
                 fab.Enabled = true;
                 var maler = VernerundemalData.GetMalerList();
@@ -200,7 +193,10 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                 {
                     AlertDialog.Builder builder = new AlertDialog.Builder(Activity, Resource.Style.AlertDialogStyle);
                     // Item1 holds the names shown and Item2 the ids at the same indexes; the
-                    // stored selection is reused as the preselected row.
+                    // stored selection is reused as the preselected row, or the first row if the
+                    // list has shrunk below it.
+                    if (selectedVernerundemalPosition >= maler.Item1.Count)
+                        selectedVernerundemalPosition = 0;
                     builder.SetSingleChoiceItems(maler.Item1.ToArray(), selectedVernerundemalPosition, (sender, e) =>
                     {
                         selectedVernerundemalPosition = e.Which;
@@ -212,8 +208,6 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                     });
                     builder.SetPositiveButton("Ok", (sender, e) =>
                     {
-                        // The saved index may be out of range if the template list has shrunk
-                        // since it was last chosen.
                         StartActivityRegisterVernerundeNew(maler.Item2[selectedVernerundemalPosition]);
                         ((AlertDialog)sender).Dismiss();
                     });
@@ -388,6 +382,9 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                 timer.Dispose();
             }
             fab.Click -= Fab_Click;
+            // The button is shared with the other screens; a template sync still running must
+            // not leave it disabled.
+            fab.Enabled = true;
             periodSelection.ItemSelected -= PeriodSelection_ItemSelected;
             vernerundeListAdapter.ItemClick -= HlAdapter_ItemClick;
         }
@@ -430,22 +427,22 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             // A duration of 0 is Snackbar.LengthIndefinite, so the undo stays until the user acts
             // or another snackbar replaces it.
             Snackbar snackbar = Snackbar.Make(rootView, Resource.String.Vernerunde_deleted, 0);
+            // Each snackbar gets its own callback with its own id, so a new delete before the
+            // previous snackbar closes still deletes the previous round when that one closes.
+            var callback = new SnackbarVernerundeListCallback(this) { Id = vernerunde.Id };
             snackbar.SetAction(Resource.String.Undo, (v) =>
                 {
-                    UndoClick(vernerunde, snackbar);
+                    UndoClick(vernerunde, snackbar, callback);
                 });
-            // Only the latest deleted id is kept, so a new delete before the previous snackbar
-            // closes overwrites the pending id.
-            undoSnackbarCallbar.Id = vernerunde.Id;
-            snackbar.AddCallback(undoSnackbarCallbar);
+            snackbar.AddCallback(callback);
             snackbar.Show();
         }
 
-        void UndoClick(VernerundeCombined vernerunde, Snackbar snackbar)
+        void UndoClick(VernerundeCombined vernerunde, Snackbar snackbar, SnackbarVernerundeListCallback callback)
         {
             // The callback is removed first so dismissing the snackbar after undo does not delete
             // the stored round.
-            snackbar.RemoveCallback(undoSnackbarCallbar);
+            snackbar.RemoveCallback(callback);
             vernerundeListAdapter.InsertItem(vernerunde);
             UpdateCanSync();
             ownerActivity.UpdateUploadCounter(true);
