@@ -51,14 +51,7 @@ namespace SysaVia.Tests
             Run("menu nav_addnote", "type text_noteTitle Befaring", "menu save_note", "menu nav_upload");
 
             // The server is held busy, so the upload service is still sending when the list is opened.
-            Phone.Timeout = TimeSpan.FromSeconds(1);
-            lock (Store)
-            {
-                Phone.Run("dialog OK");
-                Assert.Contains("rv_note_item_icon ImageView check_circle", Phone.Run("menu nav_notes"));
-            }
-            Phone.Timeout = TimeSpan.FromSeconds(30);
-            Run("wait");
+            Assert.Contains("rv_note_item_icon ImageView check_circle", WhileServerIsSlow("dialog OK", "menu nav_notes"));
             Assert.Equal("Befaring", Assert.Single(Store.Notes).Title);
         }
 

@@ -66,7 +66,8 @@ namespace SysaVia.Tests
         }
 
         /// <summary>Runs device commands while the server holds back its answers (a slow network: the app's syncs are
-        /// still running), then lets the answers through and waits until the app is done.</summary>
+        /// still running), then lets the answers through and waits until the app is done; returns the screen of the
+        /// last command, printed while the server was still held.</summary>
         protected string WhileServerIsSlow(params string[] commands)
         {
             Phone.Timeout = TimeSpan.FromSeconds(1);
@@ -85,7 +86,9 @@ namespace SysaVia.Tests
                 Monitor.Exit(Store);
                 Phone.Timeout = TimeSpan.FromSeconds(30);
             }
-            return Run("wait");
+            string held = Screen;
+            Run("wait");
+            return held;
         }
 
         /// <summary>Starts the app and logs in through the login screen.</summary>

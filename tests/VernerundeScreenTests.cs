@@ -201,14 +201,7 @@ namespace SysaVia.Tests
             }
 
             // The server is held busy, so the first page's project check answers only after the round is left.
-            Phone.Timeout = TimeSpan.FromSeconds(1);
-            lock (Store)
-            {
-                Phone.Run("dialog Ok");
-                Assert.Contains("fragments: VernerundeListFragment", Phone.Run("back") + Phone.Run("dialog Forkast"));
-            }
-            Phone.Timeout = TimeSpan.FromSeconds(30);
-            Run("wait");
+            Assert.Contains("fragments: VernerundeListFragment", WhileServerIsSlow("dialog Ok", "back", "dialog Forkast"));
 
             Assert.Contains("Skolebygg Nord II", ProjectData.GetSyncedProjects().Select(p => p.Name));
         }
@@ -220,14 +213,8 @@ namespace SysaVia.Tests
             Run("menu nav_vernerunder", "wait");
 
             // The server is held busy, so the template sync started by the add button ends after the list is left.
-            Phone.Timeout = TimeSpan.FromSeconds(1);
-            lock (Store)
-            {
-                Phone.Run("tap fab");
-                Assert.Contains("fragments: MainMenuFragment", Phone.Run("back"));
-            }
-            Phone.Timeout = TimeSpan.FromSeconds(30);
-            Run("wait", "menu nav_avvik", "wait", "tap fab", "wait");
+            Assert.Contains("fragments: MainMenuFragment", WhileServerIsSlow("tap fab", "back"));
+            Run("menu nav_avvik", "wait", "tap fab", "wait");
 
             Assert.StartsWith("== AvvikAddActivity", Screen);
         }

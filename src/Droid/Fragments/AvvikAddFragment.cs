@@ -317,8 +317,8 @@ namespace SysaVia.Droid.Fragments
             List<Android.Net.Uri> urilist = new List<Android.Net.Uri>();
 
             // A camera result carries no data, so the photo is read from the file MediaHelper
-            // prepared before the capture.
-            if (requestCode == RequestCode.Camera &&
+            // prepared before the capture, unless the camera was cancelled.
+            if (requestCode == RequestCode.Camera && resultCode == (int)Android.App.Result.Ok &&
                MediaHelper.imagefile != null)
             {
                 urilist.Add(Android.Net.Uri.FromFile(MediaHelper.imagefile));

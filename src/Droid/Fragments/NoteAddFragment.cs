@@ -279,8 +279,9 @@ namespace SysaVia.Droid.Fragments
 
             List<Android.Net.Uri> list = new List<Android.Net.Uri>();
             // A camera result carries no URI in the intent; the photo is read from the file
-            // MediaHelper prepared beforehand, and nothing is added if that file is null.
-            if (requestCode == RequestCode.Camera && MediaHelper.imagefile != null)
+            // MediaHelper prepared beforehand, and nothing is added if that file is null or the
+            // camera was cancelled.
+            if (requestCode == RequestCode.Camera && resultCode == (int)Android.App.Result.Ok && MediaHelper.imagefile != null)
             {
                 list.Add(Android.Net.Uri.FromFile(MediaHelper.imagefile));
             }

@@ -30,6 +30,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         FloatingActionButton fab;
         VernerundeListAdapter vernerundeListAdapter;
         LinearLayout rootView;
+        SnackbarVernerundeListCallback undoSnackbarCallbar;
         readonly Timer timer = new Timer(1000);
         /// <summary>
         /// Static so the chosen period and template survive the fragment being recreated; both are
@@ -63,6 +64,13 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             // DoneSyncingVernerunder.
             PerformSyncVernerunde();
             return view;
+        }
+
+        public override void OnViewCreated(View view, Bundle savedInstanceState)
+        {
+            base.OnViewCreated(view, savedInstanceState);
+            // The callback of the latest undo snackbar; each delete puts a new one here.
+            undoSnackbarCallbar = new SnackbarVernerundeListCallback(this);
         }
 
         void PerformSyncVernerunde()
@@ -427,22 +435,22 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             // A duration of 0 is Snackbar.LengthIndefinite, so the undo stays until the user acts
             // or another snackbar replaces it.
             Snackbar snackbar = Snackbar.Make(rootView, Resource.String.Vernerunde_deleted, 0);
-            // Each snackbar gets its own callback with its own id, so a new delete before the
-            // previous snackbar closes still deletes the previous round when that one closes.
-            var callback = new SnackbarVernerundeListCallback(this) { Id = vernerunde.Id };
             snackbar.SetAction(Resource.String.Undo, (v) =>
                 {
-                    UndoClick(vernerunde, snackbar, callback);
+                    UndoClick(vernerunde, snackbar);
                 });
-            snackbar.AddCallback(callback);
+            // Each delete gets a callback of its own, so a new delete before the previous snackbar
+            // closes leaves the pending id of that one as it is.
+            undoSnackbarCallbar = new SnackbarVernerundeListCallback(this) { Id = vernerunde.Id };
+            snackbar.AddCallback(undoSnackbarCallbar);
             snackbar.Show();
         }
 
-        void UndoClick(VernerundeCombined vernerunde, Snackbar snackbar, SnackbarVernerundeListCallback callback)
+        void UndoClick(VernerundeCombined vernerunde, Snackbar snackbar)
         {
             // The callback is removed first so dismissing the snackbar after undo does not delete
             // the stored round.
-            snackbar.RemoveCallback(callback);
+            snackbar.RemoveCallback(undoSnackbarCallbar);
             vernerundeListAdapter.InsertItem(vernerunde);
             UpdateCanSync();
             ownerActivity.UpdateUploadCounter(true);
