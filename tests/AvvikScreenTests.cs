@@ -160,11 +160,7 @@ namespace SysaVia.Tests
             Run("tap fab", "wait", "tap linearLayoutAddAvvikProject", KontorbyggSentrum, "type edittextAddAvvikFragmentTitle Løs stige",
                 "menu menu_avvik_save", "wait", "dialog Ok");
             int kontorbygg = ProjectId("Kontorbygg Sentrum");
-            lock (Store)
-            {
-                Store.Projects.RemoveAll(p => p.Name == "Kontorbygg Sentrum");
-                Store.Projects.ForEach(p => p.LastModifiedAuto = Store.Next());
-            }
+            RemoveProjectOnServer("Kontorbygg Sentrum");
 
             // The new report starts from the standard project, which the sync finds gone.
             WhileServerIsSlow("tap fab", "type edittextAddAvvikFragmentTitle Hull i gulv");

@@ -161,11 +161,7 @@ namespace SysaVia.Tests
         {
             OpenNotes();
             Run("tap fab", "wait", "tap cardProjectAdd", "dialog 1", "type text_noteTitle Befaring", "menu save_note", "dialog Ok");
-            lock (Store)
-            {
-                Store.Projects.RemoveAll(p => p.Name == "Kontorbygg Sentrum");
-                Store.Projects.ForEach(p => p.LastModifiedAuto = Store.Next());
-            }
+            RemoveProjectOnServer("Kontorbygg Sentrum");
 
             WhileServerIsSlow("tap fab", "type text_noteTitle Sprekk i mur");
             Assert.Contains("text_noteTitle EditText \"Sprekk i mur\"", Screen);

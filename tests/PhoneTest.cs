@@ -65,6 +65,16 @@ namespace SysaVia.Tests
             }
         }
 
+        /// <summary>Removes a project on the server and marks the others changed, so the app's next project sync runs.</summary>
+        protected void RemoveProjectOnServer(string name)
+        {
+            lock (Store)
+            {
+                Store.Projects.RemoveAll(p => p.Name == name);
+                Store.Projects.ForEach(p => p.LastModifiedAuto = Store.Next());
+            }
+        }
+
         /// <summary>Runs device commands while the server holds back its answers (a slow network: the app's syncs are
         /// still running), then lets the answers through and waits until the app is done; returns the screen of the
         /// last command, printed while the server was still held.</summary>
