@@ -16,20 +16,17 @@ namespace SysaVia.Data
         public static TimeTypes GetTimeType(int id)
         {
             int serverComapanyId = UserData.ServerComapanyId();
-            TimeTypes time = DbContext.connection.Table<TimeTypes>().Where(t => t.LocalTimeTypeId == id && t.ServerCompanyId == serverComapanyId).FirstOrDefault();
-            return time;
+            return DbContext.connection.Table<TimeTypes>().Where(t => t.LocalTimeTypeId == id && t.ServerCompanyId == serverComapanyId).FirstOrDefault();
         }
         public static List<TimeTypes> GetTimeTypes()
         {
             int serverComapanyId = UserData.ServerComapanyId();
-            List<TimeTypes> time = DbContext.connection.Table<TimeTypes>().Where(t => t.ServerCompanyId == serverComapanyId).ToList();
-            return time;
+            return DbContext.connection.Table<TimeTypes>().Where(t => t.ServerCompanyId == serverComapanyId).ToList();
         }
         public static List<TimeTypes> GetSyncedTimeTypes()
         {
             int serverComapanyId = UserData.ServerComapanyId();
-            List<TimeTypes> time = DbContext.connection.Table<TimeTypes>().Where(t => t.ServerCompanyId == serverComapanyId && t.IsSynced == true).ToList();
-            return time;
+            return DbContext.connection.Table<TimeTypes>().Where(t => t.ServerCompanyId == serverComapanyId && t.IsSynced == true).ToList();
         }
         /// <summary>
         /// Returns the highest LastModifiedAuto for the current company, or -1 when it has no time
@@ -59,11 +56,11 @@ namespace SysaVia.Data
         /// <summary>
         /// Returns null when no time type of the current company has this local id.
         /// </summary>
-        public static string GetActivityName(int LocalTimetypeId)
+        public static string GetTimeTypeName(int LocalTimetypeId)
         {
-            TimeTypes timeTypes = GetTimeType(LocalTimetypeId);
-            if (timeTypes != null)
-                return timeTypes.Name;
+            TimeTypes timeType = GetTimeType(LocalTimetypeId);
+            if (timeType != null)
+                return timeType.Name;
             return null;
         }
     }
