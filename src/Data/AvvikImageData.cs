@@ -67,17 +67,16 @@ namespace SysaVia.Data
 
         public static List<AvvikImages> GetAvvikImages(int avvikId)
         {
-            var query = DbContext.connection.Table<AvvikImages>().Where(x => x.AvvikId == avvikId).ToList();
-            return query;
+            return DbContext.connection.Table<AvvikImages>().Where(x => x.AvvikId == avvikId).ToList();
         }
 
         /// <summary>
-        /// Despite the parameter name, the value is matched against AvvikId. Each image's bytes are
-        /// sent as Base64 text, so the payload is about a third larger than the stored blob.
+        /// Each image's bytes are sent as Base64 text, so the payload is about a third larger than
+        /// the stored blob.
         /// </summary>
-        public static List<AvvikImagesViewModel> GetAvvikImagesViewModel(int note_id)
+        public static List<AvvikImagesViewModel> GetAvvikImagesViewModel(int avvikId)
         {
-            List<AvvikImages> images = GetAvvikImages(note_id);
+            List<AvvikImages> images = GetAvvikImages(avvikId);
             List<AvvikImagesViewModel> imagesViewModel = new List<AvvikImagesViewModel>();
             foreach (var item in images)
             {
@@ -91,17 +90,16 @@ namespace SysaVia.Data
         }
 
         /// <summary>
-        /// The argument is passed to GetAvvikImage, which matches ImageId, not AvvikId. The list
-        /// always holds exactly one element, and an unknown id throws.
+        /// The list always holds exactly one element, and an unknown image id throws.
         /// </summary>
-        public static List<AvvikImagesViewModel> GetAvvikImageViewModel(int avvikId)
+        public static List<AvvikImagesViewModel> GetAvvikImageViewModel(int imageId)
         {
-            AvvikImages images = GetAvvikImage(avvikId);
+            AvvikImages image = GetAvvikImage(imageId);
             List<AvvikImagesViewModel> imagesViewModel = new List<AvvikImagesViewModel>();
             AvvikImagesViewModel imagesModel = new AvvikImagesViewModel();
-            imagesModel.Imagebinary = Convert.ToBase64String(images.Image);
-            imagesModel.Imagenote = images.Imagenote;
-            imagesModel.Imagetitle = images.Imagetitle;
+            imagesModel.Imagebinary = Convert.ToBase64String(image.Image);
+            imagesModel.Imagenote = image.Imagenote;
+            imagesModel.Imagetitle = image.Imagetitle;
             imagesViewModel.Add(imagesModel);
 
             return imagesViewModel;
@@ -109,8 +107,7 @@ namespace SysaVia.Data
 
         public static int ImageCount(int id)
         {
-            var nimgs = DbContext.connection.Table<AvvikImages>().Count(x => x.AvvikId == id);
-            return nimgs;
+            return DbContext.connection.Table<AvvikImages>().Count(x => x.AvvikId == id);
         }
 
         /// <summary>
