@@ -15,21 +15,18 @@ namespace SysaVia.Data
     {
         public static List<NoteImages> GetNoteImages(int noteId)
         {
-            var notes = connection.Table<NoteImages>().Where(x => x.NoteId == noteId).ToList();
-            return notes;
+            return connection.Table<NoteImages>().Where(x => x.NoteId == noteId).ToList();
         }
         public static NoteImages GetNoteImage(int id)
         {
             // Returns null when no image has this id.
-            var image = connection.Table<NoteImages>().Where(x => x.ImageId == id).FirstOrDefault();
-
-            return image;
+            return connection.Table<NoteImages>().Where(x => x.ImageId == id).FirstOrDefault();
         }
         public static string GetNoteImageTitle(int id)
         {
             // No null check here, so an unknown id throws when Imagetitle is read.
-            var title = connection.Table<NoteImages>().Where(x => x.ImageId == id).FirstOrDefault();
-            return title.Imagetitle;
+            var image = connection.Table<NoteImages>().Where(x => x.ImageId == id).FirstOrDefault();
+            return image.Imagetitle;
         }
 
         /// <summary>
@@ -111,8 +108,7 @@ namespace SysaVia.Data
 
         public static int ImageCount(int id)
         {
-            var images = connection.Table<NoteImages>().Where(x => x.NoteId == id).Count();
-            return images;
+            return connection.Table<NoteImages>().Where(x => x.NoteId == id).Count();
         }
     }
 }
