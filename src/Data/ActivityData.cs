@@ -41,12 +41,11 @@ namespace SysaVia.Data
 
             // Every query filters on the current company id, so data stored for other companies on
             // the device is never read or deleted here.
-            var Task = DbContext.connection.Table<Activities>().Where(t => t.ServerCompanyId == serverCompanyId);
+            var activities = DbContext.connection.Table<Activities>().Where(t => t.ServerCompanyId == serverCompanyId);
             // With no rows for this company, -1 is returned instead of calling Max, so callers
             // must treat -1 as "nothing stored yet".
-            if (Task.Count() == 0) return -1;
-            int lastModifiedTime = Task.Max(m => m.LastModifiedAuto);
-            return lastModifiedTime;
+            if (activities.Count() == 0) return -1;
+            return activities.Max(m => m.LastModifiedAuto);
         }
 
         public static int DeleteAllActivities()
@@ -56,17 +55,16 @@ namespace SysaVia.Data
 
             // Only the current company's rows are removed, and the result is always 1 whether or
             // not any row matched.
-            string query = "DELETE FROM Activities WHERE ServerCompanyId = ?";
-            DbContext.connection.Execute(query, companyId);
+            DbContext.connection.Execute("DELETE FROM Activities WHERE ServerCompanyId = ?", companyId);
             return 1;
         }
 
         // Helper functions
         public static string GetActivityName(int LocalActivityId)
         {
-            Activities Activity = GetActivity(LocalActivityId);
+            Activities activity = GetActivity(LocalActivityId);
             // A missing activity gives null rather than an exception.
-            return Activity?.Name;
+            return activity?.Name;
         }
     }
 }
