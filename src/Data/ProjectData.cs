@@ -14,23 +14,20 @@ namespace SysaVia.Data
         public static Projects GetProject(int id)
         {
             var serverCId = UserData.ServerComapanyId();
-            var Project = connection.Table<Projects>().Where(p => p.LocalProjectId == id && p.ServerCompanyId == serverCId).FirstOrDefault();
-            return Project;
+            return connection.Table<Projects>().Where(p => p.LocalProjectId == id && p.ServerCompanyId == serverCId).FirstOrDefault();
         }
 
         public static List<Projects> GetProjects()
         {
             var serverCId = UserData.ServerComapanyId();
             // The "[Bedrift]" entry is left out of project lists shown to the user.
-            var projects = connection.Table<Projects>().Where(p => p.ServerCompanyId == serverCId && p.Name != "[Bedrift]").ToList();
-            return projects;
+            return connection.Table<Projects>().Where(p => p.ServerCompanyId == serverCId && p.Name != "[Bedrift]").ToList();
         }
 
         public static List<Projects> GetSyncedProjects()
         {
             var serverCId = UserData.ServerComapanyId();
-            var projects = connection.Table<Projects>().Where(p => p.ServerCompanyId == serverCId && p.IsSynced == true && p.Name != "[Bedrift]").ToList();
-            return projects;
+            return connection.Table<Projects>().Where(p => p.ServerCompanyId == serverCId && p.IsSynced == true && p.Name != "[Bedrift]").ToList();
         }
 
         
