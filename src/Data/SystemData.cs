@@ -12,15 +12,15 @@ namespace SysaVia.Data
         /// </summary>
         public static Model.System Get(string description)
         {
-            var System = connection.Table<Model.System>().Where(d => d.description == description).FirstOrDefault();
-            if (System == null)
+            var system = connection.Table<Model.System>().Where(d => d.description == description).FirstOrDefault();
+            if (system == null)
             {
-                System = new Model.System();
-                System.description = description;
-                System.version = 0;
-                Common.Insert(System);
+                system = new Model.System();
+                system.description = description;
+                system.version = 0;
+                Common.Insert(system);
             }
-            return System;
+            return system;
         }
     }
 }
