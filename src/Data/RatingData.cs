@@ -8,14 +8,14 @@ namespace SysaVia.Data
     public static class RatingData
     {
         /// <summary>
-        /// Expects a Rating row to already exist; with no row, idStat is null.
+        /// Expects a Rating row to already exist; with no row, rating is null.
         /// </summary>
         public static void IncrementCounter()
         {
-            Rating idStat = DbContext.connection.Table<Rating>().FirstOrDefault();
-            idStat.Counter = idStat.Counter + 1;
+            Rating rating = DbContext.connection.Table<Rating>().FirstOrDefault();
+            rating.Counter = rating.Counter + 1;
 
-            Common.Update(idStat);
+            Common.Update(rating);
         }
 
         /// <summary>
@@ -32,8 +32,8 @@ namespace SysaVia.Data
         /// </summary>
         public static bool DaysIs60()
         {
-          Rating idStat = Get();
-            if(idStat.Counter > 15 && idStat.AskAgain && DaysSinceLastAsked() >= 60)
+          Rating rating = Get();
+            if(rating.Counter > 15 && rating.AskAgain && DaysSinceLastAsked() >= 60)
             {
                 return true;
             }
@@ -48,9 +48,9 @@ namespace SysaVia.Data
 
         public static void SetDate()
         {
-            Rating idStat = Get();
-            idStat.Date = DateTime.Now;
-            Common.Update<Rating>(idStat);
+            Rating rating = Get();
+            rating.Date = DateTime.Now;
+            Common.Update<Rating>(rating);
         }
 
         public static int DaysSinceLastAsked()
