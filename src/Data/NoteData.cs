@@ -61,14 +61,14 @@ namespace SysaVia.Data
         public static int GetLastModifiedAutoNotes()
         {
             int serverUserId = UserData.ServerUserId();
-            var d = DbContext.connection.Table<NoteSynced>().Where(t => t.ServerUserId == serverUserId);
+            var notes = DbContext.connection.Table<NoteSynced>().Where(t => t.ServerUserId == serverUserId);
 
-            if (d.Count() == 0)
+            if (notes.Count() == 0)
             {
                 return -1;
             }
 
-            return d.Max(m => m.LastModifiedAuto);
+            return notes.Max(m => m.LastModifiedAuto);
 
         }
 
