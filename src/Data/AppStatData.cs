@@ -25,7 +25,7 @@ namespace SysaVia.Data
                     UserId = UserData.ServerUserId()
                 };
                 API api = new API();
-                var success = api.Post<AppStat>("Statistics/UploadApp", stat);
+                api.Post<AppStat>("Statistics/UploadApp", stat);
 
 
                 // The date is stored whatever the post returns, so a failed upload is not retried
