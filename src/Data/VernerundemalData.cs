@@ -84,7 +84,6 @@ namespace SysaVia.Data
 
         public static void UpdateVernerundemaler(VernerundemalerCollection vernerundemalerServer)
         {
-            var localList = GetMaler();
             foreach (var item in vernerundemalerServer.ItemsToDelete)
             {
                 DeleteMal(item);
