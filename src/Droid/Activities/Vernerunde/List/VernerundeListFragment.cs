@@ -30,7 +30,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         FloatingActionButton fab;
         VernerundeListAdapter vernerundeListAdapter;
         LinearLayout rootView;
-        SnackbarVernerundeListCallback undoSnackbarCallbar;
+        SnackbarVernerundeListCallback undoSnackbarCallback;
         readonly Timer timer = new Timer(1000);
         /// <summary>
         /// Static so the chosen period and template survive the fragment being recreated; both are
@@ -70,7 +70,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         {
             base.OnViewCreated(view, savedInstanceState);
             // The callback of the latest undo snackbar; each delete puts a new one here.
-            undoSnackbarCallbar = new SnackbarVernerundeListCallback(this);
+            undoSnackbarCallback = new SnackbarVernerundeListCallback(this);
         }
 
         void PerformSyncVernerunde()
@@ -150,7 +150,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         void AssignEvents()
         {
             periodSelection.ItemSelected += PeriodSelection_ItemSelected;
-            vernerundeListAdapter.ItemClick += HlAdapter_ItemClick;
+            vernerundeListAdapter.ItemClick += VernerundeListAdapter_ItemClick;
             fab.Click += Fab_Click;
         }
 
@@ -234,7 +234,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             });
         }
 
-        void HlAdapter_ItemClick(object sender, int position)
+        void VernerundeListAdapter_ItemClick(object sender, int position)
         {
             // The register activity reads its input from static fields, so they must be set before
             // it starts.
@@ -394,7 +394,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             // not leave it disabled.
             fab.Enabled = true;
             periodSelection.ItemSelected -= PeriodSelection_ItemSelected;
-            vernerundeListAdapter.ItemClick -= HlAdapter_ItemClick;
+            vernerundeListAdapter.ItemClick -= VernerundeListAdapter_ItemClick;
         }
 
         /// <summary>
@@ -441,8 +441,8 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                 });
             // Each delete gets a callback of its own, so a new delete before the previous snackbar
             // closes leaves the pending id of that one as it is.
-            undoSnackbarCallbar = new SnackbarVernerundeListCallback(this) { Id = vernerunde.Id };
-            snackbar.AddCallback(undoSnackbarCallbar);
+            undoSnackbarCallback = new SnackbarVernerundeListCallback(this) { Id = vernerunde.Id };
+            snackbar.AddCallback(undoSnackbarCallback);
             snackbar.Show();
         }
 
@@ -450,7 +450,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         {
             // The callback is removed first so dismissing the snackbar after undo does not delete
             // the stored round.
-            snackbar.RemoveCallback(undoSnackbarCallbar);
+            snackbar.RemoveCallback(undoSnackbarCallback);
             vernerundeListAdapter.InsertItem(vernerunde);
             UpdateCanSync();
             ownerActivity.UpdateUploadCounter(true);
