@@ -76,7 +76,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         void PerformSyncVernerunde()
         {
             NetworkState status = new NetworkState();
-            if (status.IsOnline(ownerActivity, "connectivity"))
+            if (status.IsOnline(ownerActivity, Android.Content.Context.ConnectivityService))
             {
                 ownerActivity.SetProgressbarVisibility(ViewStates.Visible);
                 var syncHelper = new SyncHelper();
@@ -91,7 +91,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         void DoneSyncingVernerunder(List<VernerundeCombined> vernerunder)
         {
             NetworkState status = new NetworkState();
-            if (status.IsOnline(ownerActivity, "connectivity"))
+            if (status.IsOnline(ownerActivity, Android.Content.Context.ConnectivityService))
             {
                 var syncHelper = new SyncHelper();
                 syncHelper.SyncVernerundemaler(false);
@@ -160,7 +160,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         void Fab_Click(object sender, EventArgs e)
         {
             NetworkState status = new NetworkState();
-            if (status.IsOnline(ownerActivity, "connectivity"))
+            if (status.IsOnline(ownerActivity, Android.Content.Context.ConnectivityService))
             {
                 // The button stays disabled until DoneSyncMaler runs or the list is left, so
                 // repeated taps cannot start parallel template syncs.
@@ -318,7 +318,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                     .SetAction(Resource.String.Hide, (sender) => { })
                     .Show();
             }
-            else if (status.IsNotConnected(ownerActivity, "connectivity"))
+            else if (status.IsNotConnected(ownerActivity, Android.Content.Context.ConnectivityService))
             {
                 Snackbar.Make(rootView, Resource.String.Not_connected, Snackbar.LengthShort)
                     .SetAction(Resource.String.Hide, (sender) => { })
@@ -432,9 +432,9 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
 
         void ShowUndoSnackbar(VernerundeCombined vernerunde)
         {
-            // A duration of 0 is Snackbar.LengthIndefinite, so the undo stays until the user acts
-            // or another snackbar replaces it.
-            Snackbar snackbar = Snackbar.Make(rootView, Resource.String.Vernerunde_deleted, 0);
+            // The undo is offered for the long duration, unless the user acts or another snackbar
+            // replaces it first.
+            Snackbar snackbar = Snackbar.Make(rootView, Resource.String.Vernerunde_deleted, Snackbar.LengthLong);
             snackbar.SetAction(Resource.String.Undo, (v) =>
                 {
                     UndoClick(vernerunde, snackbar);
