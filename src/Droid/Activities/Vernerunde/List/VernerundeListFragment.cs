@@ -127,8 +127,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             periodSelection.Adapter = adapter;
 
             RecyclerView recyclerView = (RecyclerView)view.FindViewById(Resource.Id.vernerundeList);
-            LinearLayoutManager layoutManager = new LinearLayoutManager(ownerActivity);
-            recyclerView.SetLayoutManager(layoutManager);
+            recyclerView.SetLayoutManager(new LinearLayoutManager(ownerActivity));
             vernerundeListAdapter = new VernerundeListAdapter(selectedPeriod);
             recyclerView.SetAdapter(vernerundeListAdapter);
             recyclerView.AddOnScrollListener(new ScrollListener(fab));
@@ -332,7 +331,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             }
             else
             {
-                AlertHelper.OkCancelDialog((Android.Content.Context)ownerActivity, Resource.String.Synchronize_data, Resource.String.Do_you_want_to_synchronize_your_data_now, UploadVernerunderClick, null);
+                AlertHelper.OkCancelDialog(ownerActivity, Resource.String.Synchronize_data, Resource.String.Do_you_want_to_synchronize_your_data_now, UploadVernerunderClick, null);
             }
         }
 
