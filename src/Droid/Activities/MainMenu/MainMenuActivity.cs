@@ -249,9 +249,9 @@ namespace SysaVia.Droid.Activities.MainMenu
             bool isShortcut = false;
             // The member Intent is read here, not the parameter; the parameter is only cleared
             // further down, which has no effect on the caller.
-            int res = Intent.GetIntExtra("shortcutCode", ShortcutCodes.DoNothing);
+            int shortcutCode = Intent.GetIntExtra("shortcutCode", ShortcutCodes.DoNothing);
 
-            if (res == ShortcutCodes.AddHour)
+            if (shortcutCode == ShortcutCodes.AddHour)
             {
                 // user is not allowed to add hour
                 if (UserData.GetLoggedInUser().CanRegisterHours)
@@ -277,7 +277,7 @@ namespace SysaVia.Droid.Activities.MainMenu
                 }
                 intent = null;
             }
-            else if (res == ShortcutCodes.AddAvik)
+            else if (shortcutCode == ShortcutCodes.AddAvik)
             {
                 var avvik = new SysaVia.Model.Avvik
                 {
@@ -296,7 +296,7 @@ namespace SysaVia.Droid.Activities.MainMenu
                 StartActivityForResult(intentavvik, RequestCode.Add);
                 OverridePendingTransition(Resource.Animation.slide_in_up, Resource.Animation.slide_out_up);
             }
-            else if (res == ShortcutCodes.AddNote)
+            else if (shortcutCode == ShortcutCodes.AddNote)
             {
                 var note = new NoteNotSynced
                 {
@@ -667,18 +667,18 @@ namespace SysaVia.Droid.Activities.MainMenu
         {
             RunOnUiThread(() =>
             {
-                var easyMode = VernerundemalData.GetMalerList();
+                var maler = VernerundemalData.GetMalerList();
                 // Item1 holds the template names shown to the user, and Item2 holds the matching
                 // ids at the same indices.
-                if (easyMode.Item1.Count > 0)
+                if (maler.Item1.Count > 0)
                 {
                     // Choose which marl:
                     AlertDialog.Builder alert = new AlertDialog.Builder(this, Resource.Style.alertDialogTheme);
                     // The selected position is kept across dialogs; if the list has shrunk below
                     // the previous choice, the first template is preselected again.
-                    if (selectedVernerundemalPosition >= easyMode.Item1.Count)
+                    if (selectedVernerundemalPosition >= maler.Item1.Count)
                         selectedVernerundemalPosition = 0;
-                    alert.SetSingleChoiceItems(easyMode.Item1.ToArray(), selectedVernerundemalPosition, (sender, e) =>
+                    alert.SetSingleChoiceItems(maler.Item1.ToArray(), selectedVernerundemalPosition, (sender, e) =>
                     {
                         selectedVernerundemalPosition = e.Which;
                     });
@@ -686,7 +686,7 @@ namespace SysaVia.Droid.Activities.MainMenu
                     alert.SetNegativeButton(Resource.String.dialog_cancel, (sender, e) => { ((AlertDialog)sender).Dismiss(); });
                     alert.SetPositiveButton("Ok", (sender, e) =>
                     {
-                        StartActivityAddVernerunde(easyMode.Item2[selectedVernerundemalPosition]);
+                        StartActivityAddVernerunde(maler.Item2[selectedVernerundemalPosition]);
                         ((AlertDialog)sender).Dismiss();
                     });
                     alert.SetTitle(Resource.String.dialog_choose_vernerunde_marl);
