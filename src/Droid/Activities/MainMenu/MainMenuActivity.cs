@@ -177,8 +177,7 @@ namespace SysaVia.Droid.Activities.MainMenu
                 // The market scheme opens the store app. If no store app is installed,
                 // StartActivity throws ActivityNotFoundException and the web page below is opened
                 // instead.
-                var intent = new Intent(Intent.ActionView, Uri.Parse("market://details?id=" + appPackageName));
-                StartActivity(new Intent(intent));
+                StartActivity(new Intent(Intent.ActionView, Uri.Parse("market://details?id=" + appPackageName)));
             }
             catch (ActivityNotFoundException)
             {
@@ -796,8 +795,7 @@ namespace SysaVia.Droid.Activities.MainMenu
             string appPackageName = PackageName;
             try
             {
-                var intent = new Intent(Intent.ActionView, Uri.Parse("market://details?id=" + appPackageName));
-                StartActivity(new Intent(intent));
+                StartActivity(new Intent(Intent.ActionView, Uri.Parse("market://details?id=" + appPackageName)));
             }
             catch (ActivityNotFoundException)
             {
