@@ -20,13 +20,12 @@ namespace SysaVia.Droid.Activities.MainMenu
         public event EventHandler<int> ItemClick;
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            View itemt = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.menu_item, parent, false);
+            View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.menu_item, parent, false);
 
 
 
 
-            MainMenuItem vh = new MainMenuItem(itemt, OnClick);
-            return vh;
+            return new MainMenuItem(itemView, OnClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
