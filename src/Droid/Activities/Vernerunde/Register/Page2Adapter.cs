@@ -28,8 +28,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 		public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
 		{
 			View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.vernerunde_register_page_2_item, parent, false);
-			Page2ViewHolder vh = new Page2ViewHolder(itemView, ClickEvent);
-			return vh;
+			return new Page2ViewHolder(itemView, ClickEvent);
 		}
 
 		public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
