@@ -18,7 +18,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 	public class Page2Adapter : RecyclerView.Adapter
 	{
 		VernerundeRegisterPage2Fragment owner;
-		public event EventHandler<Tuple<Page2ViewHolder, int>> EventHandler;
+		public event EventHandler<Tuple<Page2ViewHolder, int>> ItemClick;
 
 		public Page2Adapter(VernerundeRegisterPage2Fragment _owner)
 		{
@@ -86,7 +86,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 		{
             // Passes the row's tap on to whoever subscribed; with no subscriber the tap is
             // ignored.
-            EventHandler?.Invoke(this, tuple);
+            ItemClick?.Invoke(this, tuple);
 		}
 
 	}

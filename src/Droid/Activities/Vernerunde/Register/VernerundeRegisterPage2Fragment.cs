@@ -46,7 +46,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
             
 
             Page2Adapter adapter = new Page2Adapter(this);
-            adapter.EventHandler += Adapter_ItemClick;
+            adapter.ItemClick += Adapter_ItemClick;
         
 
             RecyclerView recyclerView = view.FindViewById<RecyclerView>(Resource.Id.page2_recylerview);
