@@ -84,13 +84,13 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
             // empty.
             if (VernerundeRegisterActivity.EditVernerunde == true)
             {
-                SysaVia.Model.Vernerunde temp = VernerundeData.GetVernerunde(VernerundeRegisterActivity.malId);
+                SysaVia.Model.Vernerunde vernerunde = VernerundeData.GetVernerunde(VernerundeRegisterActivity.malId);
 
-                Absent.Text = temp.Absents;
-                Area.Text = temp.Area;
-                Meetingleader.Text = temp.MeetingLeader;
-                Number.Text = temp.Number;
-                Participants.Text = temp.Participants;
+                Absent.Text = vernerunde.Absents;
+                Area.Text = vernerunde.Area;
+                Meetingleader.Text = vernerunde.MeetingLeader;
+                Number.Text = vernerunde.Number;
+                Participants.Text = vernerunde.Participants;
             }
         }
 
@@ -208,12 +208,12 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
         {
             int currentProjectId = SettingsData.GetSettings().tempProjectId;
 
-            int currentPorject = -1;
+            int currentProjectIndex = -1;
 
             // FindIndex gives -1 when the saved project is missing, which leaves the dialog with
             // no item checked.
-            currentPorject = projects.FindIndex(x => x.LocalProjectId == currentProjectId);
-            SingleChoiceItemList(projectnames.ToArray(), Resource.String.vernerunde_select_project_title, currentPorject);
+            currentProjectIndex = projects.FindIndex(x => x.LocalProjectId == currentProjectId);
+            SingleChoiceItemList(projectnames.ToArray(), Resource.String.vernerunde_select_project_title, currentProjectIndex);
         }
 
         private void SingleChoiceItemList(string[] items, int title, int itemSelectedBefore)
