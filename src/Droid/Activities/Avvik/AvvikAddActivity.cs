@@ -112,30 +112,30 @@ namespace SysaVia.Droid.Activities.Avvik
 
         public void SetToolbarBottomVisibility(ViewStates state)
         {
-            TranslateAnimation ToolbarShowAnimation;
+            TranslateAnimation toolbarAnimation;
             if (state == ViewStates.Visible)
             {
                 // Slides up from its own height below to its resting place; it is made visible at
                 // animation start so the slide can be seen.
-                ToolbarShowAnimation = new TranslateAnimation(0, 0, toolbar_bottom.Height, 0)
+                toolbarAnimation = new TranslateAnimation(0, 0, toolbar_bottom.Height, 0)
                 {
                     Duration = 250
                 };
 
-                ToolbarShowAnimation.AnimationStart += ShowToolbarAnimation_AnimationStart;
+                toolbarAnimation.AnimationStart += ShowToolbarAnimation_AnimationStart;
 
-                toolbar_bottom.StartAnimation(ToolbarShowAnimation);
+                toolbar_bottom.StartAnimation(toolbarAnimation);
             }
             else
             {
                 // Slides down by its own height and is only set Gone at animation end, so the
                 // slide plays before it disappears.
-                ToolbarShowAnimation = new TranslateAnimation(0, 0, 0, toolbar_bottom.Height)
+                toolbarAnimation = new TranslateAnimation(0, 0, 0, toolbar_bottom.Height)
                 {
                     Duration = 250
                 };
-                ToolbarShowAnimation.AnimationEnd += HideToolbarAnimation_AnimationEnd;
-                toolbar_bottom.StartAnimation(ToolbarShowAnimation);
+                toolbarAnimation.AnimationEnd += HideToolbarAnimation_AnimationEnd;
+                toolbar_bottom.StartAnimation(toolbarAnimation);
             }
 
         }
