@@ -30,7 +30,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         FloatingActionButton fab;
         VernerundeListAdapter vernerundeListAdapter;
         LinearLayout rootView;
-        SnackbarVernerundeListCallback undoSnackbarCallbar;
+        SnackbarVernerundeListCallback undoSnackbarCallback;
         readonly Timer timer = new Timer(1000);
         /// <summary>
         /// Static so the chosen period and template survive the fragment being recreated; both are
@@ -70,13 +70,13 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         {
             base.OnViewCreated(view, savedInstanceState);
             // The callback of the latest undo snackbar; each delete puts a new one here.
-            undoSnackbarCallbar = new SnackbarVernerundeListCallback(this);
+            undoSnackbarCallback = new SnackbarVernerundeListCallback(this);
         }
 
         void PerformSyncVernerunde()
         {
             NetworkState status = new NetworkState();
-            if (status.IsOnline(ownerActivity, "connectivity"))
+            if (status.IsOnline(ownerActivity, Android.Content.Context.ConnectivityService))
             {
                 ownerActivity.SetProgressbarVisibility(ViewStates.Visible);
                 var syncHelper = new SyncHelper();
@@ -91,7 +91,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         void DoneSyncingVernerunder(List<VernerundeCombined> vernerunder)
         {
             NetworkState status = new NetworkState();
-            if (status.IsOnline(ownerActivity, "connectivity"))
+            if (status.IsOnline(ownerActivity, Android.Content.Context.ConnectivityService))
             {
                 var syncHelper = new SyncHelper();
                 syncHelper.SyncVernerundemaler(false);
@@ -127,8 +127,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             periodSelection.Adapter = adapter;
 
             RecyclerView recyclerView = (RecyclerView)view.FindViewById(Resource.Id.vernerundeList);
-            LinearLayoutManager layoutManager = new LinearLayoutManager(ownerActivity);
-            recyclerView.SetLayoutManager(layoutManager);
+            recyclerView.SetLayoutManager(new LinearLayoutManager(ownerActivity));
             vernerundeListAdapter = new VernerundeListAdapter(selectedPeriod);
             recyclerView.SetAdapter(vernerundeListAdapter);
             recyclerView.AddOnScrollListener(new ScrollListener(fab));
@@ -150,7 +149,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         void AssignEvents()
         {
             periodSelection.ItemSelected += PeriodSelection_ItemSelected;
-            vernerundeListAdapter.ItemClick += HlAdapter_ItemClick;
+            vernerundeListAdapter.ItemClick += VernerundeListAdapter_ItemClick;
             fab.Click += Fab_Click;
         }
 
@@ -160,7 +159,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         void Fab_Click(object sender, EventArgs e)
         {
             NetworkState status = new NetworkState();
-            if (status.IsOnline(ownerActivity, "connectivity"))
+            if (status.IsOnline(ownerActivity, Android.Content.Context.ConnectivityService))
             {
                 // The button stays disabled until DoneSyncMaler runs or the list is left, so
                 // repeated taps cannot start parallel template syncs.
@@ -234,7 +233,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             });
         }
 
-        void HlAdapter_ItemClick(object sender, int position)
+        void VernerundeListAdapter_ItemClick(object sender, int position)
         {
             // The register activity reads its input from static fields, so they must be set before
             // it starts.
@@ -318,7 +317,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
                     .SetAction(Resource.String.Hide, (sender) => { })
                     .Show();
             }
-            else if (status.IsNotConnected(ownerActivity, "connectivity"))
+            else if (status.IsNotConnected(ownerActivity, Android.Content.Context.ConnectivityService))
             {
                 Snackbar.Make(rootView, Resource.String.Not_connected, Snackbar.LengthShort)
                     .SetAction(Resource.String.Hide, (sender) => { })
@@ -332,7 +331,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             }
             else
             {
-                AlertHelper.OkCancelDialog((Android.Content.Context)ownerActivity, Resource.String.Synchronize_data, Resource.String.Do_you_want_to_synchronize_your_data_now, UploadVernerunderClick, null);
+                AlertHelper.OkCancelDialog(ownerActivity, Resource.String.Synchronize_data, Resource.String.Do_you_want_to_synchronize_your_data_now, UploadVernerunderClick, null);
             }
         }
 
@@ -394,7 +393,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
             // not leave it disabled.
             fab.Enabled = true;
             periodSelection.ItemSelected -= PeriodSelection_ItemSelected;
-            vernerundeListAdapter.ItemClick -= HlAdapter_ItemClick;
+            vernerundeListAdapter.ItemClick -= VernerundeListAdapter_ItemClick;
         }
 
         /// <summary>
@@ -432,17 +431,17 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
 
         void ShowUndoSnackbar(VernerundeCombined vernerunde)
         {
-            // A duration of 0 is Snackbar.LengthIndefinite, so the undo stays until the user acts
-            // or another snackbar replaces it.
-            Snackbar snackbar = Snackbar.Make(rootView, Resource.String.Vernerunde_deleted, 0);
+            // The undo is offered for the long duration, unless the user acts or another snackbar
+            // replaces it first.
+            Snackbar snackbar = Snackbar.Make(rootView, Resource.String.Vernerunde_deleted, Snackbar.LengthLong);
             snackbar.SetAction(Resource.String.Undo, (v) =>
                 {
                     UndoClick(vernerunde, snackbar);
                 });
             // Each delete gets a callback of its own, so a new delete before the previous snackbar
             // closes leaves the pending id of that one as it is.
-            undoSnackbarCallbar = new SnackbarVernerundeListCallback(this) { Id = vernerunde.Id };
-            snackbar.AddCallback(undoSnackbarCallbar);
+            undoSnackbarCallback = new SnackbarVernerundeListCallback(this) { Id = vernerunde.Id };
+            snackbar.AddCallback(undoSnackbarCallback);
             snackbar.Show();
         }
 
@@ -450,7 +449,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         {
             // The callback is removed first so dismissing the snackbar after undo does not delete
             // the stored round.
-            snackbar.RemoveCallback(undoSnackbarCallbar);
+            snackbar.RemoveCallback(undoSnackbarCallback);
             vernerundeListAdapter.InsertItem(vernerunde);
             UpdateCanSync();
             ownerActivity.UpdateUploadCounter(true);

@@ -18,7 +18,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 	public class Page2Adapter : RecyclerView.Adapter
 	{
 		VernerundeRegisterPage2Fragment owner;
-		public event EventHandler<Tuple<Page2ViewHolder, int>> EventHandler;
+		public event EventHandler<Tuple<Page2ViewHolder, int>> ItemClick;
 
 		public Page2Adapter(VernerundeRegisterPage2Fragment _owner)
 		{
@@ -28,8 +28,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 		public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
 		{
 			View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.vernerunde_register_page_2_item, parent, false);
-			Page2ViewHolder vh = new Page2ViewHolder(itemView, ClickEvent);
-			return vh;
+			return new Page2ViewHolder(itemView, ClickEvent);
 		}
 
 		public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
@@ -87,7 +86,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 		{
             // Passes the row's tap on to whoever subscribed; with no subscriber the tap is
             // ignored.
-            EventHandler?.Invoke(this, tuple);
+            ItemClick?.Invoke(this, tuple);
 		}
 
 	}
