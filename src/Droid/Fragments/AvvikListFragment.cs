@@ -276,23 +276,23 @@ namespace SysaVia.Droid.Fragments
             // position keeps the previous dateFrom and dateTo.
             switch (chosenPeriod)
             {
-                case 0: //Denne uka
+                case TimePeriods.CURRENTWEEK: //Denne uka
                     dateFrom = TimePeriods.getFirstDayOfWeek();
                     dateTo = TimePeriods.getLastDayOfWeek();
                     break;
-                case 1: //Siste uka
+                case TimePeriods.LASTWEEK: //Siste uka
                     dateFrom = TimePeriods.getFirstDayOfLastWeek();
                     dateTo = TimePeriods.getLastDayOfLastfWeek();
                     break;
-                case 2: //Denne måneden
+                case TimePeriods.CURRENTMONTH: //Denne måneden
                     dateFrom = TimePeriods.getFirstDayOfMonth();
                     dateTo = TimePeriods.getLastDayOfMonth();
                     break;
-                case 3: //Siste måned
+                case TimePeriods.LASTMONTH: //Siste måned
                     dateFrom = TimePeriods.getFirstDayOfLastMonth();
                     dateTo = TimePeriods.getLastDayOfLastMonth();
                     break;
-                case 4: //Neste måned
+                case TimePeriods.NEXTMONTH: //Neste måned
                     dateFrom = TimePeriods.getFirstDayOfNextMonth();
                     dateTo = TimePeriods.getLastDayOfNextMonth();
                     break;
@@ -303,9 +303,9 @@ namespace SysaVia.Droid.Fragments
         {
             mAdapter.avvik_list.Clear();
 
-            // Index 5 in the period spinner means all open reports, with no date range;
+            // TimePeriods.ALL means all open reports, with no date range;
             // SetDateToAndFrom leaves the dates unchanged for it.
-            if (chosenPeriod == 5)
+            if (chosenPeriod == TimePeriods.ALL)
             {
                 mAdapter.avvik_list = AvvikData.GetOpen();
             }

@@ -50,10 +50,10 @@ namespace SysaVia.Droid.Fragments
         System.Timers.Timer timer = new System.Timers.Timer();
 
         /// <summary>
-        /// Static so the chosen period survives the fragment being recreated. Values 0 to 4 map to
-        /// the cases in SetDateToAndFrom, and 5 means all unsynced notes with no date filter.
+        /// Static so the chosen period survives the fragment being recreated. The dated periods map
+        /// to the cases in SetDateToAndFrom, and ALL means all unsynced notes with no date filter.
         /// </summary>
-        public static int chosenPeriod = 0;
+        public static int chosenPeriod = TimePeriods.CURRENTWEEK;
 
         #region Lifecycle events
 
@@ -87,7 +87,7 @@ namespace SysaVia.Droid.Fragments
 
             AssignEvents();
             // The dates must be set before PopulateNotes, which reads dateFrom and dateTo for
-            // every period except 5.
+            // every period except ALL.
             SetDateToAndFrom();
             PopulateNotes();
 
@@ -357,24 +357,24 @@ namespace SysaVia.Droid.Fragments
             switch (chosenPeriod)
             {
                 // Case values must match the order of entries in the period spinner. A value with
-                // no case here, such as 5, keeps the previous dates.
-                case 0: // Current week
+                // no case here, such as ALL, keeps the previous dates.
+                case TimePeriods.CURRENTWEEK: // Current week
                     dateFrom = TimePeriods.getFirstDayOfWeek();
                     dateTo = TimePeriods.getLastDayOfWeek();
                     break;
-                case 1: // Last week
+                case TimePeriods.LASTWEEK: // Last week
                     dateFrom = TimePeriods.getFirstDayOfLastWeek();
                     dateTo = TimePeriods.getLastDayOfLastfWeek();
                     break;
-                case 2: // This month
+                case TimePeriods.CURRENTMONTH: // This month
                     dateFrom = TimePeriods.getFirstDayOfMonth();
                     dateTo = TimePeriods.getLastDayOfMonth();
                     break;
-                case 3: // Last month
+                case TimePeriods.LASTMONTH: // Last month
                     dateFrom = TimePeriods.getFirstDayOfLastMonth();
                     dateTo = TimePeriods.getLastDayOfLastMonth();
                     break;
-                case 4: // Next month
+                case TimePeriods.NEXTMONTH: // Next month
                     dateFrom = TimePeriods.getFirstDayOfNextMonth();
                     dateTo = TimePeriods.getLastDayOfNextMonth();
                     break;
@@ -393,9 +393,9 @@ namespace SysaVia.Droid.Fragments
             mAdapter.notes.Clear();
             List<NoteNotSynced> notSyncedNotes = new List<NoteNotSynced>();
 
-            if (chosenPeriod == 5)
+            if (chosenPeriod == TimePeriods.ALL)
             {
-                // Period 5 lists only unsynced notes, with all dates included.
+                // ALL lists only unsynced notes, with all dates included.
                 notSyncedNotes = NoteData.GetNonSyncedNotes();
             }
             else
@@ -418,8 +418,8 @@ namespace SysaVia.Droid.Fragments
                 mAdapter.notes.Add(noteCombined);
             }
 
-            // Synced notes are shown only for dated periods, never for period 5.
-            if (chosenPeriod != 5)
+            // Synced notes are shown only for dated periods, never for ALL.
+            if (chosenPeriod != TimePeriods.ALL)
             {
                 var syncedNotes = NoteData.GetSyncedNotes(dateFrom, dateTo);
                 foreach (var note in syncedNotes)
