@@ -500,7 +500,7 @@ namespace SysaVia.Droid.Fragments
                 int id = data.GetIntExtra("id", -1);
                 NoteNotSynced note = NoteData.GetNoteNotSynced(id);
 
-                var activityResultCode = data.GetIntExtra("ActivityResult", 0);
+                var activityResultCode = data.GetIntExtra(ActivityResult.name, 0);
                 if (activityResultCode == ActivityResult.Add) // A new note
                 {
                     mAdapter.InsertItem(note);
