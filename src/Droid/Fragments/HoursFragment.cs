@@ -231,7 +231,7 @@ namespace SysaVia.Droid.Fragments
 
             // The FAB belongs to the activity, so it is shared with other fragments. That is why
             // the Click handler is detached on detach and destroy.
-            this.fab = ((Activity)ownerActivity).FindViewById<FloatingActionButton>(Resource.Id.fab);
+            this.fab = ownerActivity.FindViewById<FloatingActionButton>(Resource.Id.fab);
 
             mRecyclerView.AddOnScrollListener(new ScrollListener(fab));
 

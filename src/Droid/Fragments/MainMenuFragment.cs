@@ -65,18 +65,18 @@ namespace SysaVia.Droid.Fragments
             OwnerActivity.SetProgressbarVisibility(ViewStates.Gone);
             OwnerActivity.SetNonSyncedItemsVisibility(ViewStates.Gone);
 
-            this.fab = ((Activity)OwnerActivity).FindViewById<FloatingActionButton>(Resource.Id.fab);            
+            this.fab = OwnerActivity.FindViewById<FloatingActionButton>(Resource.Id.fab);            
             fab.Click += Fab_Click;
             fab.Show();
 
-            this.fabLayout0 = ((Activity)OwnerActivity).FindViewById<LinearLayout>(Resource.Id.linearLayout0);
-            this.fabLayout1 = ((Activity)OwnerActivity).FindViewById<LinearLayout>(Resource.Id.linearLayout1);
-            this.fabLayout2 = ((Activity)OwnerActivity).FindViewById<LinearLayout>(Resource.Id.linearLayout2);
-            this.fabLayout3 = ((Activity)OwnerActivity).FindViewById<LinearLayout>(Resource.Id.linearLayout3);
-            this.fab0 = ((Activity)OwnerActivity).FindViewById<FloatingActionButton>(Resource.Id.fab0);
-            this.fab1 = ((Activity)OwnerActivity).FindViewById<FloatingActionButton>(Resource.Id.fab1);
-            this.fab2 = ((Activity)OwnerActivity).FindViewById<FloatingActionButton>(Resource.Id.fab2);
-            this.fab3 = ((Activity)OwnerActivity).FindViewById<FloatingActionButton>(Resource.Id.fab3);
+            this.fabLayout0 = OwnerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayout0);
+            this.fabLayout1 = OwnerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayout1);
+            this.fabLayout2 = OwnerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayout2);
+            this.fabLayout3 = OwnerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayout3);
+            this.fab0 = OwnerActivity.FindViewById<FloatingActionButton>(Resource.Id.fab0);
+            this.fab1 = OwnerActivity.FindViewById<FloatingActionButton>(Resource.Id.fab1);
+            this.fab2 = OwnerActivity.FindViewById<FloatingActionButton>(Resource.Id.fab2);
+            this.fab3 = OwnerActivity.FindViewById<FloatingActionButton>(Resource.Id.fab3);
 
             fab1.Click += Fab1_Click;
             fab2.Click += Fab2_Click;
@@ -88,7 +88,7 @@ namespace SysaVia.Droid.Fragments
             fabLayout3.Click += Fab3_Click;
             fabLayout0.Click += Fab0_Click;
 
-            this.fabBGLayout = ((Activity)OwnerActivity).FindViewById<View>(Resource.Id.fabBGLayout);
+            this.fabBGLayout = OwnerActivity.FindViewById<View>(Resource.Id.fabBGLayout);
             // Tapping the dimmed background closes an open FAB menu.
             fabBGLayout.Click += FabBGLayout_Click;
 
