@@ -152,7 +152,7 @@ namespace SysaVia.Droid.Fragments
 
         void HandleYesClicked(object sender, DialogClickEventArgs e)
         {
-            if((int)Build.VERSION.SdkInt >= ((int)Android.OS.BuildVersionCodes.M))
+            if(Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 // From API 23 the storage write permission is asked for at run time before the
                 // copy is written.

@@ -247,7 +247,7 @@ namespace SysaVia.Droid.Fragments
 
             // Runtime permissions exist only from API 23. Earlier versions grant
             // WriteExternalStorage at install.
-            if ((int)Build.VERSION.SdkInt >= 23 && SwitchKeepImages.Checked && ContextCompat.CheckSelfPermission(ownerActivity, Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M && SwitchKeepImages.Checked && ContextCompat.CheckSelfPermission(ownerActivity, Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied)
                 RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, RequestCode.WriteExternalStorage);
         }
 
