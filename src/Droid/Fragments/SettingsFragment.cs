@@ -85,7 +85,7 @@ namespace SysaVia.Droid.Fragments
             // The activity and time type checks run only when online. Offline, the screen shows
             // whatever was synced before.
             var networkState = new NetworkState();
-            if (networkState.IsOnline(Activity, "connectivity"))
+            if (networkState.IsOnline(Activity, Context.ConnectivityService))
             {
                 var syncHelper = new SyncHelper();
                 syncHelper.ShouldSyncActivitiesCallback += DoneCheckingActivities;
@@ -572,9 +572,8 @@ namespace SysaVia.Droid.Fragments
 
         bool HasInternet()
         {
-            // "connectivity" is the value of Context.ConnectivityService. ActiveNetworkInfo is
-            // null when no network is active.
-            NetworkInfo activeConnection = ((ConnectivityManager)Activity.GetSystemService("connectivity")).ActiveNetworkInfo;
+            // ActiveNetworkInfo is null when no network is active.
+            NetworkInfo activeConnection = ((ConnectivityManager)Activity.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo;
             return (activeConnection != null) && activeConnection.IsConnected;
         }
 
