@@ -499,7 +499,7 @@ namespace SysaVia.Droid.Fragments
             if (ownerActivity.CurrentFocus != null)
             {
                 InputMethodManager inputMethodManager = (InputMethodManager)ownerActivity.GetSystemService(Context.InputMethodService);
-                inputMethodManager.HideSoftInputFromWindow(ownerActivity.CurrentFocus.WindowToken, 0);
+                inputMethodManager.HideSoftInputFromWindow(ownerActivity.CurrentFocus.WindowToken, HideSoftInputFlags.None);
 
             }
             SingleChoiceItemList(projectnames.ToArray(), Resource.String.vernerunde_register_menu_item_project, FindProjectIndex(), SingleChoiceItems.Project);

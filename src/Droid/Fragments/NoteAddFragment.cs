@@ -468,7 +468,7 @@ namespace SysaVia.Droid.Fragments
             if (view != null)
             {
                 InputMethodManager imm = (InputMethodManager)this.Context.GetSystemService(Context.InputMethodService);
-                imm.HideSoftInputFromWindow(view.WindowToken, 0);
+                imm.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
             }
 
             SingleChoiceItemList(projectnames.ToArray(), Resource.String.chooseproject, FindProjectIndex(), SingleChoiceItems.Project);

@@ -147,7 +147,7 @@ namespace SysaVia.Droid.Fragments
                     if (v != null)
                     {
                         var inputManager = (InputMethodManager)ownerActivity.GetSystemService(Context.InputMethodService);
-                        inputManager.HideSoftInputFromWindow(v.WindowToken, 0);
+                        inputManager.HideSoftInputFromWindow(v.WindowToken, HideSoftInputFlags.None);
                     }
 
                     ownerActivity.OnBackPressed();
@@ -219,7 +219,7 @@ namespace SysaVia.Droid.Fragments
             if (v != null)
             {
                 var inputManager = (InputMethodManager)ownerActivity.GetSystemService(Context.InputMethodService);
-                inputManager.HideSoftInputFromWindow(v.WindowToken, 0);
+                inputManager.HideSoftInputFromWindow(v.WindowToken, HideSoftInputFlags.None);
             }
 
             ownerActivity.requestCode = RequestCode.Delete;

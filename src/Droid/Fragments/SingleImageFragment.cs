@@ -150,7 +150,7 @@ namespace SysaVia.Droid.Fragments
                     if (v != null)
                     {
                         var inputManager = (InputMethodManager)ownerActivity.GetSystemService(Context.InputMethodService);
-                        inputManager.HideSoftInputFromWindow(v.WindowToken, 0);
+                        inputManager.HideSoftInputFromWindow(v.WindowToken, HideSoftInputFlags.None);
                     }
 
                     ownerActivity.OnBackPressed();
@@ -216,7 +216,7 @@ namespace SysaVia.Droid.Fragments
             if (v != null)
             {
                 var inputManager = (InputMethodManager)ownerActivity.GetSystemService(Context.InputMethodService);
-                inputManager.HideSoftInputFromWindow(v.WindowToken, 0);
+                inputManager.HideSoftInputFromWindow(v.WindowToken, HideSoftInputFlags.None);
             }
 
             // NoteAddActivity does the delete itself once it sees the Delete code after going
