@@ -167,7 +167,7 @@ namespace SysaVia.Droid.Fragments
             ownerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayoutAvvikIsClosedSwitch).Click -= AvvikAddFragment_Click;
             ownerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayoutAvvikIsClosedSwitch).Click += AvvikAddFragment_Click;
 
-            var staggeredLayoutManager = new CustomStaggeredGridLayoutManager(2, 1);
+            var staggeredLayoutManager = new CustomStaggeredGridLayoutManager(2, StaggeredGridLayoutManager.Vertical);
             var recyclerView = view.FindViewById<RecyclerView>(Resource.Id.recyclerviewAvvikAdd);
 
             recyclerView.SetLayoutManager(staggeredLayoutManager);
