@@ -102,9 +102,9 @@ namespace SysaVia.Droid.Fragments
 
         private void PerformSyncProjects()
         {
-            SyncHelper hesk = new SyncHelper();
-            hesk.SyncProjectsCallback += DoneSyncProjects;
-            hesk.SyncProjects2();
+            SyncHelper syncHelper = new SyncHelper();
+            syncHelper.SyncProjectsCallback += DoneSyncProjects;
+            syncHelper.SyncProjects2();
         }
 
         private void DoneSyncProjects()
