@@ -527,15 +527,15 @@ namespace SysaVia.Droid.Fragments
 
         private void DeleteImagesDialog()
         {
-            var item = naAdapter.positionsToDelete.Count;
+            var count = naAdapter.positionsToDelete.Count;
 
-            if (item == 1)
+            if (count == 1)
             {
                 AlertHelper.OkCancelDialog(ownerActivity, Resource.String.dialog_remove_note_image_title,
                 Resource.String.dialog_remove_note_image_message, DeleteImages, CancelDeleteImages);
             }
             else AlertHelper.OkCancelDialog(ownerActivity, GetString(Resource.String.dialog_remove_multiple_note_images_title),
-                GetString(Resource.String.dialog_remove_multiple_note_images_message, item), DeleteImages, CancelDeleteImages);
+                GetString(Resource.String.dialog_remove_multiple_note_images_message, count), DeleteImages, CancelDeleteImages);
         }
 
         public void DeleteImage()
