@@ -501,7 +501,7 @@ namespace SysaVia.Droid.Fragments
             input.SetSingleLine();
 
             builder.SetPositiveButton("Ok", (senderPositive, ePositive) => PositiveButton(input))
-                .SetNegativeButton(GetString(Resource.String.Cancel), (sender3, e3) => NegativeButton(sender3));
+                .SetNegativeButton(GetString(Resource.String.Cancel), (senderNegative, eNegative) => NegativeButton(senderNegative));
 
             AlertDialog dialog = builder.Create();
             
