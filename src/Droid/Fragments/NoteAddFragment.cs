@@ -176,9 +176,7 @@ namespace SysaVia.Droid.Fragments
             naAdapter.ItemLongClick += OnItemLongClick;
 
             // Reads the static note, so note must be set before this fragment's view is created.
-            var ids = NoteImageData.GetNoteImageIds(note._id);
-
-            naAdapter.noteImageID = ids;
+            naAdapter.noteImageID = NoteImageData.GetNoteImageIds(note._id);
             naAdapter.NotifyDataSetChanged();
         }
 
