@@ -111,12 +111,12 @@ namespace SysaVia.Droid.Fragments
                 string externalStoragePictures = ownerActivity.GetExternalFilesDir(global::Android.OS.Environment.DirectoryPictures).AbsolutePath;
                 Java.IO.File directory = new Java.IO.File(externalStoragePictures);
                 directory.Mkdirs();
-                Java.IO.File imagefile = new Java.IO.File(directory, filename);
+                Java.IO.File backupFile = new Java.IO.File(directory, filename);
                 // Delete runs first because File.Copy will not overwrite an existing file.
-                System.IO.File.Delete(imagefile.Path);
-                System.IO.File.Copy(dbFilePath, imagefile.Path);
+                System.IO.File.Delete(backupFile.Path);
+                System.IO.File.Copy(dbFilePath, backupFile.Path);
 
-                Android.Net.Uri fileAttachment = FileProvider.GetUriForFile(ownerActivity, "no.qualeria.sysavia.fileprovider", imagefile);
+                Android.Net.Uri fileAttachment = FileProvider.GetUriForFile(ownerActivity, "no.qualeria.sysavia.fileprovider", backupFile);
                 mailIntent.PutExtra(Intent.ExtraStream, fileAttachment);
             }
             else
