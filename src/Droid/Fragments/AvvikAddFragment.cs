@@ -102,9 +102,9 @@ namespace SysaVia.Droid.Fragments
 
         private void PerformSyncProjects()
         {
-            SyncHelper hesk = new SyncHelper();
-            hesk.SyncProjectsCallback += DoneSyncProjects;
-            hesk.SyncProjects2();
+            SyncHelper syncHelper = new SyncHelper();
+            syncHelper.SyncProjectsCallback += DoneSyncProjects;
+            syncHelper.SyncProjects2();
         }
 
         private void DoneSyncProjects()
@@ -167,7 +167,7 @@ namespace SysaVia.Droid.Fragments
             ownerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayoutAvvikIsClosedSwitch).Click -= AvvikAddFragment_Click;
             ownerActivity.FindViewById<LinearLayout>(Resource.Id.linearLayoutAvvikIsClosedSwitch).Click += AvvikAddFragment_Click;
 
-            var staggeredLayoutManager = new CustomStaggeredGridLayoutManager(2, 1);
+            var staggeredLayoutManager = new CustomStaggeredGridLayoutManager(2, StaggeredGridLayoutManager.Vertical);
             var recyclerView = view.FindViewById<RecyclerView>(Resource.Id.recyclerviewAvvikAdd);
 
             recyclerView.SetLayoutManager(staggeredLayoutManager);
@@ -499,7 +499,7 @@ namespace SysaVia.Droid.Fragments
             if (ownerActivity.CurrentFocus != null)
             {
                 InputMethodManager inputMethodManager = (InputMethodManager)ownerActivity.GetSystemService(Context.InputMethodService);
-                inputMethodManager.HideSoftInputFromWindow(ownerActivity.CurrentFocus.WindowToken, 0);
+                inputMethodManager.HideSoftInputFromWindow(ownerActivity.CurrentFocus.WindowToken, HideSoftInputFlags.None);
 
             }
             SingleChoiceItemList(projectnames.ToArray(), Resource.String.vernerunde_register_menu_item_project, FindProjectIndex(), SingleChoiceItems.Project);

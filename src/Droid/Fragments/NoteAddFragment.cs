@@ -176,9 +176,7 @@ namespace SysaVia.Droid.Fragments
             naAdapter.ItemLongClick += OnItemLongClick;
 
             // Reads the static note, so note must be set before this fragment's view is created.
-            var ids = NoteImageData.GetNoteImageIds(note._id);
-
-            naAdapter.noteImageID = ids;
+            naAdapter.noteImageID = NoteImageData.GetNoteImageIds(note._id);
             naAdapter.NotifyDataSetChanged();
         }
 
@@ -468,7 +466,7 @@ namespace SysaVia.Droid.Fragments
             if (view != null)
             {
                 InputMethodManager imm = (InputMethodManager)this.Context.GetSystemService(Context.InputMethodService);
-                imm.HideSoftInputFromWindow(view.WindowToken, 0);
+                imm.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
             }
 
             SingleChoiceItemList(projectnames.ToArray(), Resource.String.chooseproject, FindProjectIndex(), SingleChoiceItems.Project);
@@ -527,15 +525,15 @@ namespace SysaVia.Droid.Fragments
 
         private void DeleteImagesDialog()
         {
-            var item = naAdapter.positionsToDelete.Count;
+            var count = naAdapter.positionsToDelete.Count;
 
-            if (item == 1)
+            if (count == 1)
             {
                 AlertHelper.OkCancelDialog(ownerActivity, Resource.String.dialog_remove_note_image_title,
                 Resource.String.dialog_remove_note_image_message, DeleteImages, CancelDeleteImages);
             }
             else AlertHelper.OkCancelDialog(ownerActivity, GetString(Resource.String.dialog_remove_multiple_note_images_title),
-                GetString(Resource.String.dialog_remove_multiple_note_images_message, item), DeleteImages, CancelDeleteImages);
+                GetString(Resource.String.dialog_remove_multiple_note_images_message, count), DeleteImages, CancelDeleteImages);
         }
 
         public void DeleteImage()

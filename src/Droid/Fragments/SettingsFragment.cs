@@ -85,7 +85,7 @@ namespace SysaVia.Droid.Fragments
             // The activity and time type checks run only when online. Offline, the screen shows
             // whatever was synced before.
             var networkState = new NetworkState();
-            if (networkState.IsOnline(Activity, "connectivity"))
+            if (networkState.IsOnline(Activity, Context.ConnectivityService))
             {
                 var syncHelper = new SyncHelper();
                 syncHelper.ShouldSyncActivitiesCallback += DoneCheckingActivities;
@@ -247,7 +247,7 @@ namespace SysaVia.Droid.Fragments
 
             // Runtime permissions exist only from API 23. Earlier versions grant
             // WriteExternalStorage at install.
-            if ((int)Build.VERSION.SdkInt >= 23 && SwitchKeepImages.Checked && ContextCompat.CheckSelfPermission(ownerActivity, Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M && SwitchKeepImages.Checked && ContextCompat.CheckSelfPermission(ownerActivity, Android.Manifest.Permission.WriteExternalStorage) == Permission.Denied)
                 RequestPermissions(new string[] { Android.Manifest.Permission.WriteExternalStorage }, RequestCode.WriteExternalStorage);
         }
 
@@ -501,7 +501,7 @@ namespace SysaVia.Droid.Fragments
             input.SetSingleLine();
 
             builder.SetPositiveButton("Ok", (senderPositive, ePositive) => PositiveButton(input))
-                .SetNegativeButton(GetString(Resource.String.Cancel), (sender3, e3) => NegativeButton(sender3));
+                .SetNegativeButton(GetString(Resource.String.Cancel), (senderNegative, eNegative) => NegativeButton(senderNegative));
 
             AlertDialog dialog = builder.Create();
             
@@ -572,9 +572,8 @@ namespace SysaVia.Droid.Fragments
 
         bool HasInternet()
         {
-            // "connectivity" is the value of Context.ConnectivityService. ActiveNetworkInfo is
-            // null when no network is active.
-            NetworkInfo activeConnection = ((ConnectivityManager)Activity.GetSystemService("connectivity")).ActiveNetworkInfo;
+            // ActiveNetworkInfo is null when no network is active.
+            NetworkInfo activeConnection = ((ConnectivityManager)Activity.GetSystemService(Context.ConnectivityService)).ActiveNetworkInfo;
             return (activeConnection != null) && activeConnection.IsConnected;
         }
 
