@@ -36,9 +36,8 @@ namespace SysaVia.Droid.Services
             if (isRunning == false)
             {
                 isRunning = true;
-                // A missing "UploadCode" extra falls back to 1; which upload that selects depends
-                // on the UploadCode constants.
-                int uploadCode = intent.GetIntExtra("UploadCode", 1);
+                // A missing "UploadCode" extra falls back to uploading everything.
+                int uploadCode = intent.GetIntExtra("UploadCode", UploadCode.All);
                 StartUpload(uploadCode);
                 StopSelf();
             }
