@@ -92,9 +92,7 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
         {
             itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.image_recycler_item, parent, false);
 
-            AvvikAddItems vh = new AvvikAddItems(itemView, OnLongClick, OnClick);
-
-            return vh;
+            return new AvvikAddItems(itemView, OnLongClick, OnClick);
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
@@ -127,21 +125,21 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                 //original values
                 var height = options.OutHeight;
                 var width = options.OutWidth;
-                double scale1 = 1;
+                double scale = 1;
 
                 // The longer side is scaled to fit. A 3000x4000 portrait on a 640 tall cell gives
                 // scale 0.16, so the thumbnail is 480x640.
                 if (height > width)
                 {
-                    scale1 = (viewHeight) / (double)height;
+                    scale = viewHeight / height;
                 }
                 else
                 {
-                    scale1 = (viewWidth) / (double)width;
+                    scale = viewWidth / width;
                 }
 
-                int newWidth = (int)(width * scale1);
-                int newHeight = (int)(height * scale1);
+                int newWidth = (int)(width * scale);
+                int newHeight = (int)(height * scale);
 
                 options.OutHeight = newHeight;
                 options.OutWidth = newWidth;
