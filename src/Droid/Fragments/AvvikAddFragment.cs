@@ -554,7 +554,7 @@ namespace SysaVia.Droid.Fragments
 
         private void DeleteImagesDialog()
         {
-            int count = naAdapter.positionsToDelete.Count;
+            int count = naAdapter.imageIdsToDelete.Count;
 
             // One selected image gets the single-image text; any other count passes the count into
             // the plural text.

@@ -527,7 +527,7 @@ namespace SysaVia.Droid.Fragments
 
         private void DeleteImagesDialog()
         {
-            var item = naAdapter.positionsToDelete.Count;
+            var item = naAdapter.imageIdsToDelete.Count;
 
             if (item == 1)
             {

@@ -68,9 +68,9 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
         /// </summary>
         public List<int> avvikImageID = new List<int>();
         /// <summary>
-        /// Despite the name, this list holds image ids, not positions.
+        /// Ids of the images selected for deletion.
         /// </summary>
-        public List<int> positionsToDelete = new List<int>();
+        public List<int> imageIdsToDelete = new List<int>();
 
         /// <summary>
         /// Bound views are tracked by their view Id, which is set to the image id. A lookup that
@@ -104,7 +104,7 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                 AvvikAddItems view = holder as AvvikAddItems;
 
                 // A cell bound while selecting shows its check, marked if its image is selected.
-                view.ImageCheck.SetImageResource(positionsToDelete.Contains(avvikImageID[position]) ? Resource.Drawable.ic_checkmark : Resource.Drawable.ic_circle);
+                view.ImageCheck.SetImageResource(imageIdsToDelete.Contains(avvikImageID[position]) ? Resource.Drawable.ic_checkmark : Resource.Drawable.ic_circle);
                 view.ImageCheck.Visibility = editMode ? ViewStates.Visible : ViewStates.Gone;
 
                 Point size = new Point();
@@ -267,16 +267,16 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
         {
             // Ids are removed from highest to lowest after sorting. Each id is looked up again by
             // IndexOf, so earlier removals do not shift later targets.
-            positionsToDelete.Sort();
+            imageIdsToDelete.Sort();
             editMode = false;
 
-            for (int i = positionsToDelete.Count - 1; i >= 0; i--)
+            for (int i = imageIdsToDelete.Count - 1; i >= 0; i--)
             {
-                int index = avvikImageID.IndexOf(positionsToDelete[i]);
+                int index = avvikImageID.IndexOf(imageIdsToDelete[i]);
                 RemoveItemAt(index);
             }
 
-            positionsToDelete.Clear();
+            imageIdsToDelete.Clear();
 
             // Invisible here, unlike Gone in binding, so the check still takes up its space in the
             // cell.
@@ -297,18 +297,18 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                 check.SetImageResource(Resource.Drawable.ic_circle);
             }
 
-            positionsToDelete.Clear();
+            imageIdsToDelete.Clear();
         }
 
         public void CheckAll()
         {
-            positionsToDelete.Clear();
+            imageIdsToDelete.Clear();
 
             // Selects every image id, including cells that are not bound and so have no check
             // view.
             foreach (var id in avvikImageID)
             {
-                positionsToDelete.Add(id);
+                imageIdsToDelete.Add(id);
             }
 
             foreach (AppCompatImageView check in imageCheck)
@@ -330,23 +330,23 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
                 int avvikImageId = avvikImageID[tuple.Item2];
 
                 //deselect
-                int index = positionsToDelete.IndexOf(avvikImageId);
+                int index = imageIdsToDelete.IndexOf(avvikImageId);
 
                 //If one was selected for deletion then cancel delete mode and view image
-                if (positionsToDelete.Count == 1 && index != -1)
+                if (imageIdsToDelete.Count == 1 && index != -1)
                 {
                     ItemClick?.Invoke(this, tuple);
                 }
                 else if (index != -1)
                 {
-                    positionsToDelete.RemoveAt(index);
+                    imageIdsToDelete.RemoveAt(index);
                     index = imageCheck.FindIndex(x => x.Id == avvikImageId);
                     imageCheck[index].SetImageResource(Resource.Drawable.ic_circle);
                 }
                 //select
                 else
                 {
-                    positionsToDelete.Add(avvikImageId);
+                    imageIdsToDelete.Add(avvikImageId);
                     index = imageCheck.FindIndex(x => x.Id == avvikImageId);
 
                     imageCheck[index].SetImageResource(Resource.Drawable.ic_checkmark);
@@ -364,7 +364,7 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
             if (!editMode)
             {
                 editMode = true;
-                positionsToDelete.Add(avvikImageID[position]);
+                imageIdsToDelete.Add(avvikImageID[position]);
 
                 foreach (AppCompatImageView check in imageCheck)
                 {

@@ -28,9 +28,9 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
         /// </summary>
         public List<int> noteImageID = new List<int>();
         /// <summary>
-        /// Despite the name, this list holds image ids, not positions.
+        /// Ids of the images selected for deletion.
         /// </summary>
-        public List<int> positionsToDelete = new List<int>();
+        public List<int> imageIdsToDelete = new List<int>();
 
         /// <summary>
         /// Bound views, tracked by their view Id, which binding sets to the image id. Each image
@@ -59,7 +59,7 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
 
             // A cell shows its check only in selection mode, and then as selected or not.
             view.ImageCheck.Visibility = editMode ? ViewStates.Visible : ViewStates.Gone;
-            view.ImageCheck.SetImageResource(positionsToDelete.Contains(noteImage.ImageId) ? Resource.Drawable.ic_checkmark : Resource.Drawable.ic_circle);
+            view.ImageCheck.SetImageResource(imageIdsToDelete.Contains(noteImage.ImageId) ? Resource.Drawable.ic_checkmark : Resource.Drawable.ic_circle);
 
             Point size = new Point();
             owner.WindowManager.DefaultDisplay.GetSize(size);
@@ -165,12 +165,12 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
 
             // Each id is looked up again by IndexOf, so earlier removals do not shift later
             // targets.
-            foreach (int id in positionsToDelete)
+            foreach (int id in imageIdsToDelete)
             {
                 RemoveItemAt(noteImageID.IndexOf(id));
             }
 
-            positionsToDelete.Clear();
+            imageIdsToDelete.Clear();
             HideChecks();
         }
 
@@ -178,7 +178,7 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
         {
             editMode = false;
             HideChecks();
-            positionsToDelete.Clear();
+            imageIdsToDelete.Clear();
         }
 
         void HideChecks()
@@ -195,8 +195,8 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
         /// </summary>
         public void CheckAll()
         {
-            positionsToDelete.Clear();
-            positionsToDelete.AddRange(noteImageID);
+            imageIdsToDelete.Clear();
+            imageIdsToDelete.AddRange(noteImageID);
 
             foreach (AppCompatImageView check in imageCheck)
             {
@@ -220,20 +220,20 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
             if (editMode)
             {
                 int noteImageId = noteImageID[tuple.Item2];
-                int index = positionsToDelete.IndexOf(noteImageId);
+                int index = imageIdsToDelete.IndexOf(noteImageId);
 
-                if (positionsToDelete.Count == 1 && index != -1)
+                if (imageIdsToDelete.Count == 1 && index != -1)
                 {
                     ItemClick?.Invoke(this, tuple);
                 }
                 else if (index != -1)
                 {
-                    positionsToDelete.RemoveAt(index);
+                    imageIdsToDelete.RemoveAt(index);
                     tuple.Item1.ImageCheck.SetImageResource(Resource.Drawable.ic_circle);
                 }
                 else
                 {
-                    positionsToDelete.Add(noteImageId);
+                    imageIdsToDelete.Add(noteImageId);
                     tuple.Item1.ImageCheck.SetImageResource(Resource.Drawable.ic_checkmark);
                 }
             }
@@ -249,7 +249,7 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
             if (!editMode)
             {
                 editMode = true;
-                positionsToDelete.Add(noteImageID[position]);
+                imageIdsToDelete.Add(noteImageID[position]);
 
                 foreach (AppCompatImageView check in imageCheck)
                 {
