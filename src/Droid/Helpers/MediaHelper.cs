@@ -50,7 +50,7 @@ namespace SysaVia.Droid.Helpers
 
         public void PrepareForPhoto()
         {
-            if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.M)
+            if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
             {
                 // From API 23 the camera permission is granted at run time.
                 if (ContextCompat.CheckSelfPermission(owner, Android.Manifest.Permission.Camera) == Android.Content.PM.Permission.Denied)
@@ -112,7 +112,7 @@ namespace SysaVia.Droid.Helpers
                 if (intent.ResolveActivity(owner.PackageManager) != null && imagefile != null)
                 {
                     Uri imageuri;
-                    if ((int)Build.VERSION.SdkInt < (int)Android.OS.BuildVersionCodes.N)
+                    if (Build.VERSION.SdkInt < Android.OS.BuildVersionCodes.N)
                     {
                         imageuri = Uri.FromFile(imagefile);
                     }
@@ -189,7 +189,7 @@ namespace SysaVia.Droid.Helpers
             ExifInterface exif;
             // The stream constructor exists from API 24; before that the orientation is read from
             // a file, and the path of a content URI is no file, so the image is copied to one.
-            if ((int)Build.VERSION.SdkInt >= ((int)Android.OS.BuildVersionCodes.N))
+            if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.N)
             {
                 using (Stream input = owner.ContentResolver.OpenInputStream(item))
                 {

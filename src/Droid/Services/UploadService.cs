@@ -94,7 +94,7 @@ namespace SysaVia.Droid.Services
         {
             // From API 26 a notification must belong to a channel, so the channel is created
             // before the builder is made.
-            if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.O)
+            if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.O)
             {
                 NotificationChannel channel = new NotificationChannel(UPLOAD_SERVICE_CHANNEL, "Uploadservice", NotificationImportance.Default)
                 {
