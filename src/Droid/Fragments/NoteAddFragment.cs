@@ -525,7 +525,7 @@ namespace SysaVia.Droid.Fragments
 
         private void DeleteImagesDialog()
         {
-            var count = naAdapter.positionsToDelete.Count;
+            var count = naAdapter.imageIdsToDelete.Count;
 
             if (count == 1)
             {

@@ -36,9 +36,8 @@ namespace SysaVia.Droid.Services
             if (isRunning == false)
             {
                 isRunning = true;
-                // A missing "UploadCode" extra falls back to 1; which upload that selects depends
-                // on the UploadCode constants.
-                int uploadCode = intent.GetIntExtra("UploadCode", 1);
+                // A missing "UploadCode" extra falls back to uploading everything.
+                int uploadCode = intent.GetIntExtra("UploadCode", UploadCode.All);
                 StartUpload(uploadCode);
                 StopSelf();
             }
@@ -95,7 +94,7 @@ namespace SysaVia.Droid.Services
         {
             // From API 26 a notification must belong to a channel, so the channel is created
             // before the builder is made.
-            if ((int)Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.O)
+            if (Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.O)
             {
                 NotificationChannel channel = new NotificationChannel(UPLOAD_SERVICE_CHANNEL, "Uploadservice", NotificationImportance.Default)
                 {
