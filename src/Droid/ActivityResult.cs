@@ -6,9 +6,6 @@ namespace SysaVia.Droid
     /// </summary>
     public static class ActivityResult
     {
-        /// <summary>
-        /// The note list reads this key as the literal "ActivityResult".
-        /// </summary>
         public const string name = "ActivityResult";
 
         public const int DoNothing = 0;

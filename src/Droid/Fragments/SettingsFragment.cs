@@ -647,8 +647,7 @@ namespace SysaVia.Droid.Fragments
             {
                 // The market: scheme opens the installed store app. Without one,
                 // ActivityNotFoundException is thrown and the web store page is opened instead.
-                var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + packageName));
-                StartActivity(new Intent(intent));
+                StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + packageName)));
             }
             catch (Android.Content.ActivityNotFoundException)
             {
@@ -662,8 +661,7 @@ namespace SysaVia.Droid.Fragments
             String packageName = ownerActivity.PackageName;
             try
             {
-                var intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + packageName));
-                StartActivity(new Intent(intent));
+                StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse("market://details?id=" + packageName)));
             }
             catch (Android.Content.ActivityNotFoundException)
             {

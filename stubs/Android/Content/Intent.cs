@@ -39,19 +39,6 @@ namespace Android.Content
             Component = type;
         }
 
-        public Intent(Intent o)
-        {
-            Component = o.Component;
-            ActionName = o.ActionName;
-            MimeType = o.MimeType;
-            Flags = o.Flags;
-            Data = o.Data;
-            ClipData = o.ClipData;
-            ChooserTarget = o.ChooserTarget;
-            foreach (var e in o.Extras)
-                Extras[e.Key] = e.Value;
-        }
-
         public Intent(string action)
         {
             ActionName = action;
