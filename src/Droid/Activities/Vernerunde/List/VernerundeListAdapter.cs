@@ -31,12 +31,12 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         }
 
         /// <summary>
-        /// Index 5 loads all open rounds; 0 to 4 are date ranges matching the spinner order in
-        /// period_array.
+        /// TimePeriods.ALL loads all open rounds; the others are date ranges matching the spinner
+        /// order in period_array.
         /// </summary>
         public void InitList(int selectedPeriod)
         {
-            if (selectedPeriod == 5)
+            if (selectedPeriod == TimePeriods.ALL)
             {
                 vernerunder = VernerundeData.GetAllOpenVernerunderCombined();
                 return;
@@ -49,30 +49,30 @@ namespace SysaVia.Droid.Activities.Vernerunde.List
         {
             switch (selectedPeriod)
             {
-                case 0:
+                case TimePeriods.CURRENTWEEK:
                     //Denne uken
                     dateFrom = TimePeriods.getFirstDayOfWeek();
                     dateTo = TimePeriods.getLastDayOfWeek();
                     break;
-                case 1:
+                case TimePeriods.LASTWEEK:
                     //Forrige uke
                     dateFrom = TimePeriods.getFirstDayOfLastWeek();
                     dateTo = TimePeriods.getLastDayOfLastfWeek();
                     break;
 
-                case 2:
+                case TimePeriods.CURRENTMONTH:
                     //Denne måneden
                     dateFrom = TimePeriods.getFirstDayOfMonth();
                     dateTo = TimePeriods.getLastDayOfMonth();
                     break;
 
-                case 3:
+                case TimePeriods.LASTMONTH:
                     //Forrige måned
                     dateFrom = TimePeriods.getFirstDayOfLastMonth();
                     dateTo = TimePeriods.getLastDayOfLastMonth();
                     break;
 
-                case 4:
+                case TimePeriods.NEXTMONTH:
                     //Neste måned
                     dateFrom = TimePeriods.getFirstDayOfNextMonth();
                     dateTo = TimePeriods.getLastDayOfNextMonth();
