@@ -229,7 +229,7 @@ namespace SysaVia.Droid.Fragments
 
             // Transition objects exist from API 21 onward; older devices open the image without
             // them.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 singleImageAvvikFragment.SharedElementEnterTransition = new DetailsExitTransition();
                 singleImageAvvikFragment.EnterTransition = new Android.Transitions.Fade();

@@ -206,7 +206,7 @@ namespace SysaVia.Droid.Fragments
             // UpdateImageTitle calls.
             SingleImageFragment.noteImageID = adapter.noteImageID[obj.Item2];
 
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 nextFragment.SharedElementEnterTransition = new DetailsExitTransition();
                 nextFragment.EnterTransition = new Fade();

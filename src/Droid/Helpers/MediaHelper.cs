@@ -39,7 +39,7 @@ namespace SysaVia.Droid.Helpers
             Intent intent = new Intent();
             intent.SetType("image/*");
             // The multiple-select extra is only honoured from API 18.
-            if ((int)Build.VERSION.SdkInt >= 18)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.JellyBeanMr2)
             {
                 intent.PutExtra(Intent.ExtraAllowMultiple, true);
             }

@@ -17,6 +17,8 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        JellyBeanMr2 = 18,
+        Lollipop = 21,
         M = 23,
         N = 24,
         O = 26,

@@ -109,7 +109,7 @@ namespace SysaVia.Droid.Activities.MainMenu
                     item.Counter.Text = totalCount.ToString();
                     // The two-argument GetDrawable that takes a theme needs API 21, so on older
                     // devices the badge keeps the background from the layout.
-                    if((int)Build.VERSION.SdkInt >= 21)
+                    if(Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                     {
                         item.Counter.Background = owner.Resources.GetDrawable(Resource.Drawable.crcl, owner.ApplicationContext.Theme);
                     }

@@ -60,7 +60,7 @@ namespace SysaVia.Droid.Fragments.RecyclerViews
 
                 // Below API 21 the vector background is loaded through VectorDrawableCompat,
                 // because the framework cannot inflate vector drawables there.
-                if ((int)Build.VERSION.SdkInt < 21)
+                if (Build.VERSION.SdkInt < BuildVersionCodes.Lollipop)
                     counter.Background = Android.Support.Graphics.Drawable.VectorDrawableCompat.Create(owner.Resources, Resource.Drawable.counter_background, owner.ApplicationContext.Theme);
                 else
                     counter.Background = owner.Resources.GetDrawable(Resource.Drawable.counter_background, owner.ApplicationContext.Theme);

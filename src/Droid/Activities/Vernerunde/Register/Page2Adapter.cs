@@ -48,7 +48,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
         private void SetCounterColor(ref AppCompatTextView view, int position) {
             // The badge colour only changes on API 21 and above, where GetDrawable takes a theme;
             // older devices keep the layout's background.
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 var dependencies = VernerundeRegisterActivity.list[position].ChildDataItems;
                 // The branch order sets the priority: any nonconforming point wins, then all OK,

@@ -62,7 +62,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 
 			// Below API 21 a separate item layout is inflated. The same holder type is used for
 			// both layouts, so both must have the same view ids.
-			if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+			if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
 				return new Page3ViewHolder(layoutInflater.Inflate(Resource.Layout.vernerunde_register_page_3_item, parent, false), RadioButton_Click, CommentEvent);
 			else
 				return new Page3ViewHolder(layoutInflater.Inflate(Resource.Layout.vernerunde_register_page_3_item_28, parent, false), RadioButton_Click, CommentEvent);
@@ -122,7 +122,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
 
 		private void SetCounterColor()
 		{
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
             {
                 // owner.position is the same index as parent_position, so both refer to this
                 // category.

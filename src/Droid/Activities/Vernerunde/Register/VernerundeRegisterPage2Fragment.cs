@@ -60,7 +60,7 @@ namespace SysaVia.Droid.Activities.Vernerunde.Register
             VernerundeRegisterPage3Fragment fragment = new VernerundeRegisterPage3Fragment(tuple.Item2);
             // Transition properties exist only from API 21, so older devices get a plain replace
             // with no animation.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 fragment.SharedElementEnterTransition = new DetailsTransition();
                 fragment.EnterTransition = new Android.Transitions.Fade();
