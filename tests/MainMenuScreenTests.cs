@@ -50,8 +50,9 @@ namespace SysaVia.Tests
             LogInOnPhone();
             Run("menu nav_addnote", "type text_noteTitle Befaring", "menu save_note", "menu nav_upload");
 
-            // The server is held busy, so the upload service is still sending when the list is opened.
-            Assert.Contains("rv_note_item_icon ImageView check_circle", WhileServerIsSlow("dialog OK", "menu nav_notes"));
+            // The server is held busy, so the upload service is still sending when the list is opened. Offline, the list
+            // starts no sync of its own, whose write could meet the service's on the one shared connection.
+            Assert.Contains("rv_note_item_icon ImageView check_circle", WhileServerIsSlow("dialog OK", "online off", "menu nav_notes"));
             Assert.Equal("Befaring", Assert.Single(Store.Notes).Title);
         }
 
